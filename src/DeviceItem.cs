@@ -1,0 +1,11 @@
+namespace ElroRel
+{
+    public class DeviceItem
+    {
+        /// <summary>
+        /// Pairs an integer handle with a device info record.
+        /// </summary>
+        public int handle;
+        public KlaModInt.DEV_INFO_TYPE device;
+    }
+}
