@@ -1435,11 +1435,11 @@ public class MainForm : Form, HelpCaller
         pictureBox1 = new PictureBox();
 		if (Utils.GetBaseDir().CompareTo(".") == 0)
 		{
-			pictureBox1.Image = new Bitmap(Utils.GetBaseDir() + "\\Config\\KlaricLogo.bmp");
+			pictureBox1.Image = new Bitmap(File.OpenRead(Utils.GetBaseDir() + "\\Config\\KlaricLogo.bmp"));
 		}
 		else
 		{
-			pictureBox1.Image = new Bitmap(Utils.GetBaseDir() + "\\ElroRel\\Config\\KlaricLogo.bmp");
+			pictureBox1.Image = new Bitmap(File.OpenRead(Utils.GetBaseDir() + "\\ElroRel\\Config\\KlaricLogo.bmp"));
 		}
         pictureBox1.Name = "pictureBox1";
         pictureBox1.Location = new Point(0, 0);

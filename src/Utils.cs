@@ -5,6 +5,7 @@ namespace ElroRel
     public enum ParamType
     {
         UNDEF,
+        KD_UNDEF = UNDEF,
         KD_CHAR,
         KD_INT,
         KD_LONG,

@@ -1,0 +1,120 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ElroRel.Tests
+{
+    /// <summary>
+    /// Gives each test a fresh copy of the shipped Config/ and Help/ as its working folder, the
+    /// base dir "." as Program sets it, and new singletons; reaches the program's private members.
+    /// </summary>
+    static class TestEnvironment
+    {
+        public static string Start()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ElroRelTest_" + Guid.NewGuid().ToString("N"));
+            foreach (string folder in new[] { "Config", "Help" })
+            {
+                string source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder);
+                foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+                {
+                    string target = Path.Combine(dir, folder, file.Substring(source.Length + 1));
+                    Directory.CreateDirectory(Path.GetDirectoryName(target));
+                    File.Copy(file, target);
+                }
+            }
+            Directory.SetCurrentDirectory(dir);
+            Utils.SetBaseDir(".");
+            foreach (Type type in new[] { typeof(Data), typeof(Txt), typeof(KlaSettings), typeof(MelvatecModInt) })
+            {
+                type.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
+            }
+            return dir;
+        }
+
+        /// <summary>
+        /// The main form as Program creates it, shown, with the module of the given name selected
+        /// as a double-click on the device list selects it.
+        /// </summary>
+        public static MainForm StartWithModule(string moduleName)
+        {
+            MainForm form = new MainForm();
+            form.Show();
+            SelectRow(form, moduleName);
+            Call(Get(form, "deviceSelectPanel"), "listView1_DoubleClick", null, EventArgs.Empty);
+            return form;
+        }
+
+        public static void SelectRow(MainForm form, string moduleName)
+        {
+            ListView list = (ListView)Get(Get(form, "deviceSelectPanel"), "listView1");
+            list.Items.Cast<ListViewItem>().First(item => item.SubItems[2].Text == moduleName.ToUpper()).Selected = true;
+        }
+
+        public static object Get(object target, string name)
+        {
+            Type type = target.GetType();
+            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null)
+            {
+                type = type.BaseType;
+            }
+            return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+        }
+
+        public static object Call(object target, string name, params object[] args)
+        {
+            return target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        }
+
+        /// <summary>
+        /// Runs the action while a timer answers each modal box that opens: answer gets the open
+        /// form and presses one of its buttons. Returns the texts of the boxes answered.
+        /// </summary>
+        public static string Answer(Action action, Func<Form, string> answer)
+        {
+            string texts = "";
+            Form[] before = Application.OpenForms.Cast<Form>().ToArray();
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !before.Contains(f));
+                if (box != null)
+                {
+                    texts += string.Join(" ", Controls(box).Select(c => c.Text)) + "\n";
+                    Press(box, answer(box));
+                }
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            return texts;
+        }
+
+        public static void Press(Control form, string buttonText)
+        {
+            Controls(form).OfType<Button>().First(b => b.Text == buttonText).PerformClick();
+        }
+
+        public static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Controls(child))
+                {
+                    yield return grandChild;
+                }
+            }
+        }
+    }
+}
