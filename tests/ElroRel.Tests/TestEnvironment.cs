@@ -44,6 +44,7 @@ namespace ElroRel.Tests
         {
             MainForm form = new MainForm();
             form.Show();
+            Tick(Get(form, "deviceSelectPanel"));
             SelectRow(form, moduleName);
             Call(Get(form, "deviceSelectPanel"), "listView1_DoubleClick", null, EventArgs.Empty);
             return form;
@@ -53,6 +54,14 @@ namespace ElroRel.Tests
         {
             ListView list = (ListView)Get(Get(form, "deviceSelectPanel"), "listView1");
             list.Items.Cast<ListViewItem>().First(item => item.SubItems[2].Text == moduleName.ToUpper()).Selected = true;
+        }
+
+        /// <summary>
+        /// One tick of the form's or panel's timer, as the message loop runs it every interval.
+        /// </summary>
+        public static void Tick(object target)
+        {
+            Call(target, "timer1_Tick", null, EventArgs.Empty);
         }
 
         public static object Get(object target, string name)
