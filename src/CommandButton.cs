@@ -222,7 +222,7 @@ namespace ElroRel
             // The boot warning only applies when the command has no Protect token; a protected
             // 45063 shows just its own warning.
             if (command.Protect == null && command.Value == 45063)
-                if (MessageBox.Show(Txt.GetText("WARN_BOOT"),
+                if (MessageBox.Show(Txt.GetText("Tk:ElroRel:WARN_BOOT"),
                     Txt.GetToken("Tk:TITLE_WARN"), MessageBoxButtons.OKCancel,
                     MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2) != DialogResult.OK)
                 {

@@ -76,7 +76,8 @@ namespace ElroRel.Tests
 
         public static object Call(object target, string name, params object[] args)
         {
-            return target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+            return target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(target, args);
         }
 
         /// <summary>
@@ -93,7 +94,9 @@ namespace ElroRel.Tests
                 Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !before.Contains(f));
                 if (box != null)
                 {
-                    texts += string.Join(" ", Controls(box).Select(c => c.Text)) + "\n";
+                    // Mono's message box paints its text itself instead of holding it in a label.
+                    FieldInfo message = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                    texts += message?.GetValue(box) + " " + string.Join(" ", Controls(box).Select(c => c.Text)) + "\n";
                     Press(box, answer(box));
                 }
             };
