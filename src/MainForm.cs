@@ -178,6 +178,10 @@ public class MainForm : Form, HelpCaller
 
         UpdateTabs();
 
+        // Resume the layout logic.
+        //
+		this.ResumeLayout();
+
         //Offset from Upper Left Corner of Screen
         this.Location = KlaSettings.GetInstance().FrameLoc;
         //size of the window
@@ -185,10 +189,6 @@ public class MainForm : Form, HelpCaller
         // FrameState holds 0 or 2 as written by CloseApplication; it is cast back to
         // FormWindowState here.
         this.WindowState = (FormWindowState)(KlaSettings.GetInstance().FrameState);
-
-        // Resume the layout logic.
-        //
-		this.ResumeLayout();
 
         // The parameter area stays hidden until a device is chosen; DisplaySelectedDevice shows
         // it.

@@ -688,7 +688,8 @@ namespace ElroRel
                     int value;
                     if (ReadValue(param.Address, param.Type, out value))
                     {
-                        return value.ToString();
+                        // Signed widths keep their sign, as the parameter pages show them.
+                        return (param.Type == ParamType.KD_CHAR ? (sbyte)value : param.Type == ParamType.KD_INT ? (short)value : value).ToString();
                     }
                 }
                 else

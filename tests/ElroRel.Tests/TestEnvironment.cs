@@ -112,9 +112,27 @@ namespace ElroRel.Tests
             return texts;
         }
 
-        public static void Press(Control form, string buttonText)
+        /// <summary>
+        /// Answers a file dialog: types the path into its file name box and presses its button.
+        /// </summary>
+        public static string ChooseFile(Form dialog, string path)
         {
-            Controls(form).OfType<Button>().First(b => b.Text == buttonText).PerformClick();
+            Controls(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox)).Text = path;
+            return Controls(dialog).OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").Text;
+        }
+
+        /// <summary>
+        /// A box without the button is closed, so that a test fails instead of waiting.
+        /// </summary>
+        public static void Press(Form form, string buttonText)
+        {
+            Button button = Controls(form).OfType<Button>().FirstOrDefault(b => b.Text == buttonText);
+            if (button == null)
+            {
+                form.Close();
+                return;
+            }
+            button.PerformClick();
         }
 
         public static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)
