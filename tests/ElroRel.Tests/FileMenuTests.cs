@@ -177,6 +177,7 @@ namespace ElroRel.Tests
             Assert.Contains("FrameState=0", settings);
             Assert.Contains("ShowHelp=False", settings);
 
+            TestEnvironment.NextStart();
             form = new MainForm();
             Assert.Equal(new System.Drawing.Size(900, 700), form.Size);
             Assert.Equal(new System.Drawing.Point(40, 30), form.Location);

@@ -29,11 +29,19 @@ namespace ElroRel.Tests
             }
             Directory.SetCurrentDirectory(dir);
             Utils.SetBaseDir(".");
+            NextStart();
+            return dir;
+        }
+
+        /// <summary>
+        /// Forgets what the program keeps in memory, as a new start of it in the same folder.
+        /// </summary>
+        public static void NextStart()
+        {
             foreach (Type type in new[] { typeof(Data), typeof(Txt), typeof(KlaSettings), typeof(MelvatecModInt) })
             {
                 type.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, null);
             }
-            return dir;
         }
 
         /// <summary>
@@ -87,17 +95,20 @@ namespace ElroRel.Tests
         public static string Answer(Action action, Func<Form, string> answer)
         {
             string texts = "";
-            Form[] before = Application.OpenForms.Cast<Form>().ToArray();
+            System.Collections.Generic.List<Form> before = Application.OpenForms.Cast<Form>().ToList();
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (sender, e) =>
             {
                 Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !before.Contains(f));
                 if (box != null)
                 {
+                    before.Add(box);
                     // Mono's message box paints its text itself instead of holding it in a label.
                     FieldInfo message = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                     texts += message?.GetValue(box) + " " + string.Join(" ", Controls(box).Select(c => c.Text)) + "\n";
-                    Press(box, answer(box));
+                    // Pressed after this tick, so that a box the button opens is answered as well.
+                    string button = answer(box);
+                    box.BeginInvoke(new Action(() => Press(box, button)));
                 }
             };
             timer.Start();
