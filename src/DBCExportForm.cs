@@ -366,7 +366,7 @@ namespace ElroRel
 
         private void exportBtn_Click(object sender, EventArgs e)
         {
-            if (multiExportType_RB.Checked)
+            if (multiExportType_RB.Checked && !a2lSelected)
             {
                 // Multiplexed shows no checkboxes, so optionMask is replaced by the radio value
                 // ORed with the base mask.

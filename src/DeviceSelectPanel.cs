@@ -872,12 +872,12 @@ namespace ElroRel
 			  			// The chosen path is split at the last backslash. For example,
 			  			// C:\exp\mod.dbc gives the folder C:\exp, which is saved for next time,
 			  			// and the file name mod.dbc.
-			  			KlaSettings.GetInstance().DBCFolder = exportDBC_d.FileName.Substring(0,exportDBC_d.FileName.LastIndexOf(@"\"));
+			  			KlaSettings.GetInstance().DBCFolder = System.IO.Path.GetDirectoryName(exportDBC_d.FileName);
 			  			Console.WriteLine("typeMask [Hex] = 0x{0:X8}", exportOption.GetOptionMask());
 						ret = KlaModInt.GetInstance().GetDescData(selectedHandle,
 			  			                                      exportOption.GetOptionMask(),
 			  			                                      KlaSettings.GetInstance().DBCFolder,
-			  			                                      exportDBC_d.FileName.Substring(exportDBC_d.FileName.LastIndexOf(@"\")+1));
+			  			                                      System.IO.Path.GetFileName(exportDBC_d.FileName));
 			  			
 						// Any code other than OK is shown as a message, and no progress dialog
 						// opens. On OK, the result is reported only through the progress dialog.

@@ -965,7 +965,7 @@ namespace ElroRel
         public bool LoadFirmware(int hDev, string filename)
         {
             // Characters outside ASCII become '?' in the path handed to the library.
-            byte[] file = Encoding.ASCII.GetBytes(filename);
+            byte[] file = Encoding.ASCII.GetBytes(filename + "\0");
             return MelvatecMod_LoadFirmware(hDev, file) == RET_OK;
         }
 

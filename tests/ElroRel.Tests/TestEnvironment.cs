@@ -100,14 +100,15 @@ namespace ElroRel.Tests
             timer.Tick += (sender, e) =>
             {
                 Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !before.Contains(f));
-                if (box != null)
+                string button = box == null ? null : answer(box);
+                // A button that is still disabled, as the progress dialog's OK, is pressed later.
+                if (box != null && Controls(box).OfType<Button>().All(b => b.Text != button || b.Enabled))
                 {
                     before.Add(box);
                     // Mono's message box paints its text itself instead of holding it in a label.
                     FieldInfo message = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                     texts += message?.GetValue(box) + " " + string.Join(" ", Controls(box).Select(c => c.Text)) + "\n";
                     // Pressed after this tick, so that a box the button opens is answered as well.
-                    string button = answer(box);
                     box.BeginInvoke(new Action(() => Press(box, button)));
                 }
             };
