@@ -32,7 +32,7 @@ namespace ElroRel
         /// </summary>
         public bool StartUpdate()
         {
-            var repositoryUrl = "https://git.example/devices/datfiles.git";
+            var repositoryUrl = KlaSettings.GetInstance().DatFilesRepository;
             var datFiles_Repo = "\\Config\\DatFiles_Repo";
             var datFilesFolder = "\\Config\\DatFiles";
             var drabemexPath = "Users\\Public\\Documents\\Drabemex";
@@ -64,7 +64,8 @@ namespace ElroRel
 
                 ShowProgress("Clone repository " + repositoryUrl + " in DatFiles_Repo ...");
 
-                var clonePath = drive + drabemexPath + datFiles_Repo;
+                // libgit2 takes the path as given, so its separators are those of this system.
+                var clonePath = (drive + drabemexPath + datFiles_Repo).Replace('\\', Path.DirectorySeparatorChar);
 
                 // Clones on a worker thread but blocks until it ends; a clone failure surfaces
                 // wrapped in an AggregateException.

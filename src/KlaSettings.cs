@@ -138,6 +138,17 @@ namespace ElroRel
             }
         }
 
+        /// <summary>
+        /// Address of the dat-files repository that Help > Update Dat Files clones.
+        /// </summary>
+        public string DatFilesRepository
+        {
+            get
+            {
+                return iniFile.ReadString("Settings", "DatFilesRepository", "https://git.example/devices/datfiles.git");
+            }
+        }
+
         public int SplitterPosition
         {
             get
