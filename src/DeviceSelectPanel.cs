@@ -869,7 +869,7 @@ namespace ElroRel
 
 			  		if (exportDBC_d.ShowDialog() == DialogResult.OK)
 					{
-			  			// The chosen path is split at the last backslash. For example,
+			  			// The chosen path is split into folder and file name. For example,
 			  			// C:\exp\mod.dbc gives the folder C:\exp, which is saved for next time,
 			  			// and the file name mod.dbc.
 			  			KlaSettings.GetInstance().DBCFolder = System.IO.Path.GetDirectoryName(exportDBC_d.FileName);
