@@ -28,6 +28,8 @@ namespace ElroRel.Tests
 
             Assert.Equal(new[] { "GENERAL", "SETTINGS", "IO", "CLOCK", "KALIB" }, config.ParamGroups.Select(g => g.Ident));
             Assert.Equal("NO", config.ParamGroups[3].Save);
+            Assert.Equal("ViewOnly", config.ParamGroups[3].Display);
+            Assert.Equal("HelpGeneral", config.ParamGroups[0].Help);
             Assert.Equal(UserLevel.OPERATOR, config.ParamGroups[4].UserLevel);
             Assert.Equal(new[] { "Tk:INPUTS", "Tk:OUTPUTS" }, config.ParamGroups[2].SubGroups);
             Assert.Equal(1, config.MeasTab);
