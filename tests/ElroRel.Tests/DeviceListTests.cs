@@ -102,11 +102,6 @@ namespace ElroRel.Tests
             return List().Items.Cast<ListViewItem>().First(item => item.SubItems[2].Text == name).SubItems[9].Text;
         }
 
-        private string Status()
-        {
-            return ((ToolStripStatusLabel)TestEnvironment.Get(form, "toolStripStatusLabel2")).Text;
-        }
-
         [Fact]
         public void BootModeFirmwareAndNormalModeFollowTheModuleMode()
         {
@@ -122,9 +117,9 @@ namespace ElroRel.Tests
             File.WriteAllLines("firmware.txt", new[] { "not a hex file" });
             ErrorHandler.ClearError();
             TestEnvironment.Answer(() => Menu()[2].PerformClick(), box => TestEnvironment.ChooseFile(box, Path.GetFullPath("firmware.hex")));
-            Assert.Equal("", Status());
+            Assert.Equal("", TestEnvironment.Status(form));
             TestEnvironment.Answer(() => Menu()[2].PerformClick(), box => TestEnvironment.ChooseFile(box, Path.GetFullPath("firmware.txt")));
-            Assert.Equal("Fehler", Status());
+            Assert.Equal("Fehler", TestEnvironment.Status(form));
 
             Menu()[0].PerformClick();
             TestEnvironment.Tick(panel);
@@ -133,7 +128,7 @@ namespace ElroRel.Tests
             Select("DEMO-SENSOR");
             TestEnvironment.Answer(() => TestEnvironment.Call(panel, "loadFirmwareToolStripMenuItem_Click", null, EventArgs.Empty),
                 box => TestEnvironment.ChooseFile(box, Path.GetFullPath("firmware.hex")));
-            Assert.Equal("Fehler", Status());
+            Assert.Equal("Fehler", TestEnvironment.Status(form));
         }
 
         [Fact]

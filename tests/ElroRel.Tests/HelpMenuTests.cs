@@ -27,11 +27,6 @@ namespace ElroRel.Tests
             return ((RichTextBox)TestEnvironment.Get(form, "richTextBox1")).Text;
         }
 
-        private string Status()
-        {
-            return ((ToolStripStatusLabel)TestEnvironment.Get(form, "toolStripStatusLabel2")).Text;
-        }
-
         [Fact]
         public void ShowHelpHidesAndShowsThePaneAndKeepsItsWidth()
         {
@@ -70,7 +65,7 @@ namespace ElroRel.Tests
 
             form.SetHelp("HelpNobodyWrote");
             Assert.Equal("", HelpPane());
-            Assert.Equal("Kein Hilfetext gefunden: HelpNobodyWrote.txt", Status());
+            Assert.Equal("Kein Hilfetext gefunden: HelpNobodyWrote.txt", TestEnvironment.Status(form));
         }
 
         [Fact]

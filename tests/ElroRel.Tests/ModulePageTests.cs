@@ -60,11 +60,6 @@ namespace ElroRel.Tests
             }
         }
 
-        private string Status()
-        {
-            return ((ToolStripStatusLabel)TestEnvironment.Get(form, "toolStripStatusLabel2")).Text;
-        }
-
         /// <summary>Types into a range field and leaves it with the given key, as RangeParamComponent handles them.</summary>
         private TextBox Enter(string name, string text, Keys key = Keys.Enter)
         {
@@ -149,15 +144,15 @@ namespace ElroRel.Tests
 
             TextBox offset = Enter("OFFSET", "900");
             Assert.Equal(Color.IndianRed, offset.BackColor);
-            Assert.Equal("Wert zu groß, das Maximum ist 500", Status());
+            Assert.Equal("Wert zu groß, das Maximum ist 500", TestEnvironment.Status(form));
             Assert.Equal(10, ReadModule("OFFSET"));
             Enter("OFFSET", "-501");
-            Assert.Equal("Wert zu klein, das Minimum ist -500", Status());
+            Assert.Equal("Wert zu klein, das Minimum ist -500", TestEnvironment.Status(form));
 
             Enter("OFFSET", "-250");
             Assert.Equal(Color.White, offset.BackColor);
             Assert.Equal(-250, (short)ReadModule("OFFSET"));
-            Assert.Equal("", Status());
+            Assert.Equal("", TestEnvironment.Status(form));
 
             Enter("OFFSET", "77", Keys.Escape);
             Assert.Equal("-250", offset.Text);
@@ -209,23 +204,23 @@ namespace ElroRel.Tests
 
             Start(UserLevel.OPERATOR);
             CommandButton("Reset").PerformClick();
-            Assert.Equal("Befehl Reset ausgeführt", Status());
+            Assert.Equal("Befehl Reset ausgeführt", TestEnvironment.Status(form));
 
             ErrorHandler.ClearError();
             string asked = TestEnvironment.Answer(() => CommandButton("Speichern").PerformClick(), box => "Cancel");
             Assert.Contains("Die Parameter werden im Modul gespeichert", asked);
-            Assert.Equal("", Status());
+            Assert.Equal("", TestEnvironment.Status(form));
             TestEnvironment.Answer(() => CommandButton("Speichern").PerformClick(), box => "OK");
-            Assert.Equal("Befehl Speichern ausgeführt", Status());
+            Assert.Equal("Befehl Speichern ausgeführt", TestEnvironment.Status(form));
 
             asked = TestEnvironment.Answer(() => CommandButton("Booten").PerformClick(), box => "OK");
             Assert.Contains("Das Modul wechselt in den Bootmodus", asked);
-            Assert.Equal("Befehl Booten ausgeführt", Status());
+            Assert.Equal("Befehl Booten ausgeführt", TestEnvironment.Status(form));
 
             // The set-time command writes the computer's clock as BCD, then sends its command pair.
             SetModule("YEAR", 0);
             TestEnvironment.Answer(() => CommandButton("Zeit setzen").PerformClick(), box => "OK");
-            Assert.Equal("Befehl Zeit setzen ausgeführt", Status());
+            Assert.Equal("Befehl Zeit setzen ausgeführt", TestEnvironment.Status(form));
             Assert.Equal(Convert.ToInt32((DateTime.Now.Year % 100).ToString(), 16), ReadModule("YEAR"));
             Assert.Equal(Convert.ToInt32(DateTime.Now.Month.ToString(), 16), ReadModule("MONTH"));
             Assert.Equal((int)DateTime.Now.DayOfWeek + 1, ReadModule("DAY"));

@@ -171,7 +171,7 @@ namespace ElroRel.Tests
             TestEnvironment.Call(settings, "butOK_Click", null, EventArgs.Empty);
 
             Assert.Equal(DialogResult.None, settings.DialogResult);
-            Assert.Equal("Ungültige IP-Adresse", ((ToolStripStatusLabel)TestEnvironment.Get(form, "toolStripStatusLabel2")).Text);
+            Assert.Equal("Ungültige IP-Adresse", TestEnvironment.Status(form));
             Assert.Equal(before, string.Join("\n", InterfaceFile()));
         }
 

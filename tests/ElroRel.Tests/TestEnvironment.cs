@@ -72,6 +72,12 @@ namespace ElroRel.Tests
             Call(target, "timer1_Tick", null, EventArgs.Empty);
         }
 
+        /// <summary>The error text of the main form's status bar.</summary>
+        public static string Status(MainForm form)
+        {
+            return ((ToolStripStatusLabel)Get(form, "toolStripStatusLabel2")).Text;
+        }
+
         public static object Get(object target, string name)
         {
             Type type = target.GetType();
