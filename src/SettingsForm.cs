@@ -599,14 +599,14 @@ namespace ElroRel
                         {
                             canDeviceNameCombo.SelectedIndex = i;
 
-                            if (canDeviceChannelCombo.Items.Count > canChannelInt)
+                            if (canDeviceChannelCombo.Items.Contains(string.Format("Channel {0}", (canChannelInt + 1))))
                             {
                                 // Selecting the device above rebuilds this list through
                                 // canDeviceNameCombo_SelectedIndexChanged, which picks the first
-                                // channel. So this assignment must come after it, and it is
-                                // skipped when the stored channel lies past the end of the rebuilt
-                                // list.
-                                canDeviceChannelCombo.SelectedIndex = canChannelInt;
+                                // channel. So this assignment must come after it. The stored
+                                // number is the device channel, carried 1-based in the item text;
+                                // it is skipped when the rebuilt list holds no such CAN channel.
+                                canDeviceChannelCombo.SelectedItem = string.Format("Channel {0}", (canChannelInt + 1));
                             }
                         }
                     }

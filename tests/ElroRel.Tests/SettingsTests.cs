@@ -149,8 +149,9 @@ namespace ElroRel.Tests
             Assert.Equal(DialogResult.OK, settings.DialogResult);
             string[] lines = InterfaceFile();
             Assert.Equal("[Serial]|SERIAL = AutoAll|SERIAL_0 = Com5|SERIAL_1 = Com3|", string.Join("|", lines.Take(5)));
-            Assert.Equal(new[] { "[PeakCan]", "BAUDRATE = 250", "CHANNEL_0 = 0x0100", "CHANNEL_1 = 0x0200" },
-                lines.SkipWhile(l => l != "[PeakCan]").Take(4));
+            // The box past CAN1 reaches the file as well.
+            Assert.Equal(new[] { "[PeakCan]", "BAUDRATE = 250", "CHANNEL_0 = 0x0100", "CHANNEL_1 = 0x0200", "CHANNEL_2 = 0x001A", "CHANNEL_3 = " },
+                lines.SkipWhile(l => l != "[PeakCan]").Take(6));
             Assert.Contains("TCP_1 = Ethernet2", lines);
             Assert.Equal(new[] { "[Ethernet2]", "BroadcastFamily = IPv6", "BroadcastAdaptor = ", "BroadcastAddr = 10.1.2.255" },
                 lines.SkipWhile(l => l != "[Ethernet2]").Take(4));
@@ -218,6 +219,17 @@ namespace ElroRel.Tests
 
             TestEnvironment.Call(settings, "canDeviceDetectBtn_Click", null, EventArgs.Empty);
             Assert.Equal(0, device.SelectedIndex);
+
+            // A channel after one that is no CAN channel comes back on reopening, and OK keeps it.
+            channel.SelectedItem = "Channel 4";
+            TestEnvironment.Call(settings, "butOK_Click", null, EventArgs.Empty);
+            string chosen = string.Join("\n", InterfaceFile());
+            Assert.Contains("CHANNEL = 3", InterfaceFile());
+            settings.Dispose();
+            settings = new SettingsForm();
+            Assert.Equal("Channel 4", Field<ComboBox>("canDeviceChannelCombo").Text);
+            TestEnvironment.Call(settings, "butOK_Click", null, EventArgs.Empty);
+            Assert.Equal(chosen, string.Join("\n", InterfaceFile()));
         }
     }
 }
