@@ -196,7 +196,8 @@ public class MainForm : Form, HelpCaller
 
         // SplitterPosition is the help pane width measured from the right edge. A 1000 px wide
         // form with 300 stored gives a splitter distance of 700. A distance of the full width
-        // collapses the help pane, which Panel2MinSize 0 allows.
+        // collapses the help pane, which Panel2MinSize 0 allows; set while the container is still
+        // hidden, it is lost under Mono, so DisplaySelectedDevice sets it again.
         if (KlaSettings.GetInstance().ShowHelp)
         {
             showHelpToolStripMenuItem.CheckState = CheckState.Checked;
@@ -265,6 +266,12 @@ public class MainForm : Form, HelpCaller
 
         deviceSelectPanel.Visible = false;
         splitContainer1.Visible = true;
+        // Under Mono the help pane takes a width of its own when the container is first shown, so
+        // a pane that is switched off is collapsed again here, as the Show help item does it.
+        if (showHelpToolStripMenuItem.CheckState == CheckState.Unchecked)
+        {
+            splitContainer1.SplitterDistance = this.Bounds.Width;
+        }
         selectDevice = false;
 
         // This must follow SelectDevice, which rebuilds tabControl through UpdateTabs, so the

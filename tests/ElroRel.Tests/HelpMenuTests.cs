@@ -45,6 +45,19 @@ namespace ElroRel.Tests
             showHelp.PerformClick();
             Assert.Equal(CheckState.Checked, showHelp.CheckState);
             Assert.Equal(form.Bounds.Width - 250, split.SplitterDistance);
+
+            // Stored as off, the pane stays hidden at the next start, and Show help brings back its width.
+            form.Dispose();
+            KlaSettings.GetInstance().ShowHelp = false;
+            TestEnvironment.NextStart();
+            form = TestEnvironment.StartWithModule("Demo-Controller");
+            split = (SplitContainer)TestEnvironment.Get(form, "splitContainer1");
+            showHelp = (ToolStripMenuItem)TestEnvironment.Get(form, "showHelpToolStripMenuItem");
+            Application.DoEvents();
+            Assert.Equal(CheckState.Unchecked, showHelp.CheckState);
+            Assert.True(form.Bounds.Width - split.SplitterDistance <= 20);
+            showHelp.PerformClick();
+            Assert.Equal(form.Bounds.Width - 250, split.SplitterDistance);
         }
 
         [Fact]
