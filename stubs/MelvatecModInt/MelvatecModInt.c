@@ -58,8 +58,8 @@ typedef struct {
     char interfaceName[256];
     DEV_INFO_TYPE info;
     unsigned char data[MEM_SIZE];
-    unsigned char lastRead[MEM_SIZE]; /* each byte as it was last read */
-    unsigned char read[MEM_SIZE];     /* 1 once the byte has been read */
+    unsigned char lastSeen[MEM_SIZE]; /* each byte as DataChanged last reported it */
+    unsigned char seen[MEM_SIZE];     /* 1 once DataChanged has reported the byte */
     int descDone;                     /* progress of the description file transfer */
 } MODULE;
 
@@ -194,18 +194,25 @@ short MelvatecMod_GetDevInfo(int hDev, DEV_INFO_TYPE *pDi)
     return RET_OK;
 }
 
-/* RET_OK when a byte of the range changed since it was last read, else RET_ERROR. */
+/*
+ * RET_OK when a byte of the range changed since DataChanged last reported it, else RET_ERROR.
+ * Once reported, the range counts as seen; reads through GetData do not count.
+ */
 short MelvatecMod_DataChanged(int hDev, short Addr, short iLen)
 {
     MODULE *m = module_of(hDev);
+    int start = (unsigned short)Addr;
     int i;
     if (m == NULL)
         return RET_INVALID_HANDLE;
     if (!in_memory(Addr, iLen))
         return RET_INVALID_PARAMETER;
-    for (i = (unsigned short)Addr; i < (unsigned short)Addr + iLen; i++)
-        if (!m->read[i] || m->lastRead[i] != m->data[i])
+    for (i = start; i < start + iLen; i++)
+        if (!m->seen[i] || m->lastSeen[i] != m->data[i]) {
+            memcpy(&m->lastSeen[start], &m->data[start], (size_t)iLen);
+            memset(&m->seen[start], 1, (size_t)iLen);
             return RET_OK;
+        }
     return RET_ERROR;
 }
 
@@ -218,8 +225,6 @@ short MelvatecMod_GetData(int hDev, short Addr, short iLen, unsigned char *pDst)
     if (!in_memory(Addr, iLen))
         return RET_INVALID_PARAMETER;
     memcpy(pDst, &m->data[start], (size_t)iLen);
-    memcpy(&m->lastRead[start], &m->data[start], (size_t)iLen);
-    memset(&m->read[start], 1, (size_t)iLen);
     return RET_OK;
 }
 

@@ -79,11 +79,26 @@ namespace ElroRel.Tests
             SetModule("CAL_GAIN", 5);
             SetModule("YEAR", 0x27);
             MelvatecModInt.GetInstance().WriteStringValue(name.Address, name.Type, "Valve\0", 16);
+            // The calibration page shows 5 before the load, which runs while another page is shown.
+            TabControl tabs = (TabControl)TestEnvironment.Get(form, "tabControl");
+            TextBox calGain = TestEnvironment.Controls(form).OfType<ParamComponent>().Where(c => c.GetParam().Name == "CAL_GAIN")
+                .SelectMany(c => TestEnvironment.Controls(c).OfType<TextBox>()).First();
+            tabs.SelectedIndex = tabs.TabPages.Cast<TabPage>().ToList().FindIndex(t => t.Text == "Kalibrierung");
+            TestEnvironment.Tick(form);
+            Assert.Equal("5", calGain.Text);
+            tabs.SelectedIndex = 0;
+            TestEnvironment.Tick(form);
 
             Assert.Contains("backup.dat geladen", Run("loadToolStripMenuItem_Click", file));
             Assert.Equal(new[] { "1234", "-5", "6699", "5", "777", "700", "39" },
                 new[] { "SPEED", "OFFSET", "ADDRESS", "MODE", "INPUT2", "CAL_GAIN", "YEAR" }.Select(ReadModule));
             Assert.Equal("Pump", ReadModule("DEVICE_NAME").TrimEnd('\0'));
+
+            // Read first by a save, the loaded value still shows on its own page.
+            Run("saveToolStripMenuItem_Click", file);
+            tabs.SelectedIndex = tabs.TabPages.Cast<TabPage>().ToList().FindIndex(t => t.Text == "Kalibrierung");
+            TestEnvironment.Tick(form);
+            Assert.Equal("700", calGain.Text);
         }
 
         [Fact]
