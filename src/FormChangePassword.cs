@@ -34,31 +34,12 @@ namespace ElroRel
             newPasswordTxt.Size = new Size(140, 20);
             newPasswordTxt.UseSystemPasswordChar = true;
 
-            Button butOK = new Button();
-            butOK.Location = new Point(60, 80);
-            butOK.Size = new Size(80, 23);
-            butOK.Text = "OK";
-            butOK.Click += new EventHandler(butOK_Click);
-
-            Button butCancel = new Button();
-            butCancel.Location = new Point(150, 80);
-            butCancel.Size = new Size(80, 23);
-            butCancel.Text = Txt.GetText("Tk:All:BUTTON_CANCEL");
-            butCancel.DialogResult = DialogResult.Cancel;
-
             Controls.Add(oldLabel);
             Controls.Add(oldPasswordTxt);
             Controls.Add(newLabel);
             Controls.Add(newPasswordTxt);
-            Controls.Add(butOK);
-            Controls.Add(butCancel);
-            AcceptButton = butOK;
-            CancelButton = butCancel;
+            FormPassword.AddDialogButtons(this, 80, butOK_Click);
             ClientSize = new Size(290, 115);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
             Text = Txt.GetText("Tk:DBCCreator:USER_SETTINGS_PASS");
         }
 
