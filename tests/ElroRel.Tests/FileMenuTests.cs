@@ -81,9 +81,10 @@ namespace ElroRel.Tests
             MelvatecModInt.GetInstance().WriteStringValue(name.Address, name.Type, "Valve\0", 16);
             // The calibration page shows 5 before the load, which runs while another page is shown.
             TabControl tabs = (TabControl)TestEnvironment.Get(form, "tabControl");
+            int calibration = tabs.TabPages.Cast<TabPage>().ToList().FindIndex(t => t.Text == "Kalibrierung");
             TextBox calGain = TestEnvironment.Controls(form).OfType<ParamComponent>().Where(c => c.GetParam().Name == "CAL_GAIN")
                 .SelectMany(c => TestEnvironment.Controls(c).OfType<TextBox>()).First();
-            tabs.SelectedIndex = tabs.TabPages.Cast<TabPage>().ToList().FindIndex(t => t.Text == "Kalibrierung");
+            tabs.SelectedIndex = calibration;
             TestEnvironment.Tick(form);
             Assert.Equal("5", calGain.Text);
             tabs.SelectedIndex = 0;
@@ -96,7 +97,7 @@ namespace ElroRel.Tests
 
             // Read first by a save, the loaded value still shows on its own page.
             Run("saveToolStripMenuItem_Click", file);
-            tabs.SelectedIndex = tabs.TabPages.Cast<TabPage>().ToList().FindIndex(t => t.Text == "Kalibrierung");
+            tabs.SelectedIndex = calibration;
             TestEnvironment.Tick(form);
             Assert.Equal("700", calGain.Text);
         }
