@@ -223,13 +223,13 @@ namespace ElroRel.Tests
             // A channel after one that is no CAN channel comes back on reopening, and OK keeps it.
             channel.SelectedItem = "Channel 4";
             TestEnvironment.Call(settings, "butOK_Click", null, EventArgs.Empty);
-            string chosen = string.Join("\n", InterfaceFile());
-            Assert.Contains("CHANNEL = 3", InterfaceFile());
+            string[] chosen = InterfaceFile();
+            Assert.Contains("CHANNEL = 3", chosen);
             settings.Dispose();
             settings = new SettingsForm();
             Assert.Equal("Channel 4", Field<ComboBox>("canDeviceChannelCombo").Text);
             TestEnvironment.Call(settings, "butOK_Click", null, EventArgs.Empty);
-            Assert.Equal(chosen, string.Join("\n", InterfaceFile()));
+            Assert.Equal(chosen, InterfaceFile());
         }
     }
 }
