@@ -78,7 +78,7 @@ namespace ElroRel
                 foreach (string fileName in fileEntries)
                     ShowProgress(fileName);
 
-                if (Directory.Exists(drive + drabemexPath + datFilesFolder + "\\.git"))
+                if (Directory.Exists(drive + drabemexPath + datFiles_Repo + "\\.git"))
                     DeleteDirectory(drive + drabemexPath + datFiles_Repo + "\\.git");
                 ShowProgress("Move repository content into DatFiles folder...");
                 // Copying overwrites files with the same name but leaves extra files in DatFiles

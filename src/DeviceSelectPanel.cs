@@ -602,6 +602,7 @@ namespace ElroRel
 						ErrorHandler.ShowError("Tk:ElroRel:ERROR_TITLE");
 					}
 				}
+				ofd.Dispose();
 			}
 			else
 			{
@@ -738,6 +739,7 @@ namespace ElroRel
 
             //Show the form like a dialog
             prog_Form.ShowDialog();
+            prog_Form.Dispose();
 		}
 
 		void ProgButton_OK_Click(object sender, EventArgs e)
@@ -841,7 +843,7 @@ namespace ElroRel
 				exportType = sender.ToString();
 				KlaModInt.DEV_INFO_TYPE dev = devices[selectedIdx].device;
 				
-				DBCExportForm exportOption = new DBCExportForm(exportType);
+				using (DBCExportForm exportOption = new DBCExportForm(exportType))
 				if (exportOption.ShowDialog(this) == DialogResult.OK)
 				{
 				  using (SaveFileDialog exportDBC_d = new SaveFileDialog())

@@ -720,9 +720,9 @@ namespace ElroRel
                 }
                 else
                 {
-                    // The extra byte holds the terminating zero that WriteStringValue writes into
-                    // the last position.
-                    WriteStringValue(param.Address, param.Type, value, value.Length + 1);
+                    // Written with the parameter's size, as the parameter page writes it, so a
+                    // longer text is cut and ends in the terminating zero.
+                    WriteStringValue(param.Address, param.Type, value, Convert.ToInt32(param.Size));
                 }
             }
         }
@@ -835,13 +835,13 @@ namespace ElroRel
                 int handle = MelvatecMod_GetDeviceHandle(i);
                 if (handle != DEVICE_ID_NONE)
                 {
-                    // ReadModuleData fills the shared deviceInfo field, so the item copies it
-                    // straight away. After the loop, deviceInfo and the loaded configuration
-                    // belong to the last device listed, not to the selected one.
-                    ReadModuleData(handle);
+                    // Each device's info is read into the item alone, so the selected device's
+                    // info and its loaded configuration stay as they are.
+                    DEV_INFO_TYPE info = new DEV_INFO_TYPE();
+                    MelvatecMod_GetDevInfo(handle, ref info);
                     DeviceItem item = new DeviceItem();
                     item.handle = handle;
-                    item.device = deviceInfo;
+                    item.device = info;
                     devices.Add(item);
                 }
             }

@@ -811,14 +811,15 @@ namespace ElroRel
             {
                 // Text with no "0x" and no letter a to f is read as decimal. "100" becomes 0x0064,
                 // "1a" becomes 0x001A and "0x7ff" becomes 0x07FF. "X4" is only a minimum width, so
-                // values above 0xFFFF keep more digits.
+                // values above 0xFFFF keep more digits. Text that is no number, such as "x0",
+                // becomes 0x0000.
                 if (IsIntHex(txtBox.Text))
                 {
-                    canId = Int32.Parse(strTrimmedId, NumberStyles.HexNumber);
+                    Int32.TryParse(strTrimmedId, NumberStyles.HexNumber, null, out canId);
                 }
                 else
                 {
-                    canId = int.Parse(strTrimmedId);
+                    int.TryParse(strTrimmedId, out canId);
                 }
                 txtBox.Text = "0x" + canId.ToString("X4");
             }
@@ -917,9 +918,8 @@ namespace ElroRel
             if (!ethernet0Combo.SelectedItem.ToString().ToUpper().Equals("DISABLED") && !ethernet0Combo.SelectedItem.ToString().ToUpper().Equals("DEAKTIVIERT"))
             {
                 // An empty field passes IsValidIP, so an active connection may leave either field
-                // blank. Connection 1 checks the Ethernet1 fields and connection 2 the Ethernet2
-                // fields, whichever adapter each combo names.
-                if (!IsValidIP(broadcastAdapter1Txt.Text) || !IsValidIP(broadcastAddr1Txt.Text))
+                // blank. Connections 1 and 2 check the fields of the adapter that each combo names.
+                if (!IsValidIP(ethernet0Combo.SelectedIndex == 2 ? broadcastAdapter2Txt.Text : broadcastAdapter1Txt.Text) || !IsValidIP(ethernet0Combo.SelectedIndex == 2 ? broadcastAddr2Txt.Text : broadcastAddr1Txt.Text))
                 {
                     ErrorHandler.ShowError("Tk:ElroRel:ERR_NOT_IP");
 
@@ -928,7 +928,7 @@ namespace ElroRel
             }
             if (!ethernet1Combo.SelectedItem.ToString().ToUpper().Equals("DISABLED") && !ethernet1Combo.SelectedItem.ToString().ToUpper().Equals("DEAKTIVIERT"))
             {
-                if (!IsValidIP(broadcastAdapter2Txt.Text) || !IsValidIP(broadcastAddr2Txt.Text))
+                if (!IsValidIP(ethernet1Combo.SelectedIndex == 1 ? broadcastAdapter1Txt.Text : broadcastAdapter2Txt.Text) || !IsValidIP(ethernet1Combo.SelectedIndex == 1 ? broadcastAddr1Txt.Text : broadcastAddr2Txt.Text))
                 {
                     ErrorHandler.ShowError("Tk:ElroRel:ERR_NOT_IP");
 
@@ -978,7 +978,7 @@ namespace ElroRel
             }
 
             //create our Regular Expression object
-            Regex validateIPv4Regex = new Regex(@"\b(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\b");
+            Regex validateIPv4Regex = new Regex(@"^(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)\.(25[0-5]|2[0-4][0-9]|[01]?[0-9][0-9]?)$");
 
             //now check to see if the IP is valid
             bool valid = false;
@@ -1179,10 +1179,11 @@ namespace ElroRel
                             changed = true;
                         }
                     }
-                    if (((comboCanDevice.SelectedIndex == 4) && (Data.GetKlaModIntConfig().KlaModIntParameters[i].ParamGroup.ToUpper().Equals("VECTOR")) && (Data.GetKlaModIntConfig().KlaModIntParameters[i].ParamKey.ToUpper().Equals("CHANNEL"))))
+                    if (((comboCanDevice.SelectedIndex == 4) && (Data.GetKlaModIntConfig().KlaModIntParameters[i].ParamGroup.ToUpper().Equals("VECTOR")) && (Data.GetKlaModIntConfig().KlaModIntParameters[i].ParamKey.ToUpper().Equals("CHANNEL"))) && canDeviceChannelCombo.SelectedItem != null)
                     {
                         // Item text is 1-based. "Channel 3" is stored as 2, the zero-based device
-                        // channel index the item was built from.
+                        // channel index the item was built from. A device without CAN channels
+                        // selects none, and the stored channel is kept.
                         int channel = int.Parse(canDeviceChannelCombo.SelectedItem.ToString().Replace("Channel ", string.Empty)) - 1;
 
                         if (!Data.GetKlaModIntConfig().KlaModIntParameters[i].ParamValue.Equals(channel.ToString()))

@@ -69,6 +69,19 @@ namespace ElroRel.Tests
         }
 
         [Fact]
+        public void RefreshWhileAModuleIsShownKeepsThatModuleAndItsDescription()
+        {
+            TestEnvironment.SelectRow(form, "Demo-Sensor");
+            TestEnvironment.Call(panel, "listView1_DoubleClick", null, EventArgs.Empty);
+
+            TestEnvironment.Call(panel, "UpdateDeviceList");
+
+            Assert.Equal(new[] { "DEMO-SENSOR", "DEMO-GATEWAY", "DEMO-CONTROLLER" }, Column(2));
+            Assert.Equal("Demo-Sensor", MelvatecModInt.GetInstance().GetModuleName());
+            Assert.Equal(new[] { "THRESHOLD", "UNIT" }, Data.GetConfig().Parameters.Select(p => p.Name));
+        }
+
+        [Fact]
         public void EachColumnSortsByItsOwnValue()
         {
             // The first click on a column sorts it descending, the second ascending.

@@ -136,13 +136,17 @@ namespace ElroRel.Tests
         {
             Start(UserLevel.DEFAULT);
             SetModule("SPEED", 10);
-            File.WriteAllLines("range.dat", new[] { "[GENERAL]", "SPEED=5000", "LEVEL=60", "TRIM=-101", "OFFSET=3" });
+            SetModule("FIRMWARE", 0x1234);
+            File.WriteAllLines("range.dat", new[] { "[GENERAL]", "SPEED=5000", "LEVEL=60", "TRIM=-101", "OFFSET=3", "DEVICE_NAME=ABCDEFGHIJKLMNOPQRST" });
 
             string asked = Run("loadToolStripMenuItem_Click", Path.GetFullPath("range.dat"), "Ja");
 
             Assert.Contains("Zeile 2 → GENERAL:SPEED=5000", asked);
             Assert.Contains("GENERAL:Drehzahl liegt außerhalb des Bereichs", asked);
             Assert.Equal(new[] { "10", "60", "3" }, new[] { "SPEED", "LEVEL", "OFFSET" }.Select(ReadModule));
+            // A text longer than its parameter is cut to it and leaves the next parameter alone.
+            Assert.Equal("ABCDEFGHIJKLMNO", ReadModule("DEVICE_NAME").TrimEnd('\0'));
+            Assert.Equal("4660", ReadModule("FIRMWARE"));
 
             // No stops the load at the value; Skip all goes on without asking again.
             SetModule("OFFSET", 0);

@@ -181,7 +181,7 @@ namespace ElroRel.Tests
         {
             Open();
             TextBox id = Field<List<TextBox>>("canChannelTxt")[0];
-            foreach (var entry in new[] { new[] { "100", "0x0064" }, new[] { "1a", "0x001A" }, new[] { "0x7ff", "0x07FF" }, new[] { "0x", "" } })
+            foreach (var entry in new[] { new[] { "100", "0x0064" }, new[] { "1a", "0x001A" }, new[] { "0x7ff", "0x07FF" }, new[] { "0x", "" }, new[] { "x0", "0x0000" } })
             {
                 id.Text = entry[0];
                 TestEnvironment.Call(settings, "canChannelTxt_Leave", id, EventArgs.Empty);
@@ -207,7 +207,7 @@ namespace ElroRel.Tests
             Field<ComboBox>("comboCanDevice").SelectedIndex = 4;
 
             Assert.Contains("CAN = Vector", InterfaceFile());
-            Assert.Equal(new object[] { "VN1630A  SN: 12345", "VN1610  SN: 23456" }, device.Items.Cast<object>());
+            Assert.Equal(new object[] { "VN1630A  SN: 12345", "VN1610  SN: 23456", "VN1611  SN: 34567" }, device.Items.Cast<object>());
             Assert.Equal(new object[] { "Channel 1", "Channel 2", "Channel 4" }, channel.Items.Cast<object>());
             Assert.Equal("Channel 2", channel.Text);
 
@@ -230,6 +230,14 @@ namespace ElroRel.Tests
             Assert.Equal("Channel 4", Field<ComboBox>("canDeviceChannelCombo").Text);
             TestEnvironment.Call(settings, "butOK_Click", null, EventArgs.Empty);
             Assert.Equal(chosen, InterfaceFile());
+
+            // A device without CAN channels lists none, and OK keeps the stored channel.
+            settings.Dispose();
+            settings = new SettingsForm();
+            Field<ComboBox>("canDeviceNameCombo").SelectedIndex = 2;
+            Assert.Empty(Field<ComboBox>("canDeviceChannelCombo").Items);
+            TestEnvironment.Call(settings, "butOK_Click", null, EventArgs.Empty);
+            Assert.Equal(new[] { "SERIALNUMBER = 34567", "CHANNEL = 3" }, InterfaceFile().SkipWhile(l => l != "[Vector]").Skip(2).Take(2));
         }
     }
 }
