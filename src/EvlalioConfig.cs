@@ -444,6 +444,14 @@ namespace ElroRel
                 {
                     this.row = row1;
                 }
+                if (displayParam != null)
+                {
+                    this.displayParam = displayParam;
+                }
+                if (size != null)
+                {
+                    this.size = size;
+                }
             }
             else
             {

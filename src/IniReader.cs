@@ -192,6 +192,10 @@ namespace ElroRel
 			}
 			catch(Exception e)
 			{
+				if (stream != null)
+				{
+					stream.Close();
+				}
 				// Open or read errors, and exceptions thrown by the subclass, end the read and are
 				// shown with the last line number.
 				ErrorHandler.ShowErrorPlain(e.Message, filename, lineNr);			
@@ -289,6 +293,10 @@ namespace ElroRel
 			}
 			catch(Exception e)
 			{
+				if (stream != null)
+				{
+					stream.Close();
+				}
 				ErrorHandler.ShowErrorPlain(e.Message, filename, lineNr);			
 			}
 		}
@@ -358,6 +366,10 @@ namespace ElroRel
 			}
 			catch(Exception e)
 			{
+				if (stream != null)
+				{
+					stream.Close();
+				}
 				ErrorHandler.ShowErrorPlain(e.Message, filename, lineNr);			
 			}
 		}

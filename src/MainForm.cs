@@ -1424,7 +1424,7 @@ public class MainForm : Form, HelpCaller
             {
                 // ParamSubGroupsCnt gets one entry per visible tab. CalcLayout, timer1_Tick and
                 // saving index it by visible tab position.
-                ParamSubGroupsCnt.Add(config.ParamGroups[index].SubGroups.Count);
+                ParamSubGroupsCnt.Add(paramGroup.SubGroups.Count);
 
                 AddParams(config, index, allIndex);
 
@@ -1470,12 +1470,18 @@ public class MainForm : Form, HelpCaller
 		UpdateCommandButtons();
 
 		// Pages without any component are dropped after all parameters have been placed. A page
-		// holding a sub TabControl always has one control and is kept.
+		// holding a sub TabControl always has one control and is kept. The lists indexed by tab
+		// position drop the page's entry too, so the pages after it keep theirs.
 		for( int i = 0;i< tabPages.Count;i++)
 		{
 		  if(tabPages[i].Controls.Count == 0)
 		  {
 		    tabControl.Controls.Remove(tabPages[i]);
+		    tabPages.RemoveAt(i);
+		    ParamSubGroupsCnt.RemoveAt(i);
+		    subTabIndex.RemoveAt(i);
+		    subTabIndexes = subTabIndexes.ConvertAll(tab => tab > i ? tab - 1 : tab);
+		    i--;
 		  }
 		}
 
@@ -1806,9 +1812,10 @@ public class MainForm : Form, HelpCaller
             Config config = Data.GetConfig();
 
             filename = fileDialog.FileName;
+            StreamWriter writer = null;
             try
             {
-                StreamWriter writer = new StreamWriter(filename);
+                writer = new StreamWriter(filename);
                 DateTime now = DateTime.Now;
                 writer.WriteLine("// Signature: " + signHexStr + " Date: " + now.ToShortDateString() + " Time: " + now.ToShortTimeString());
                 int i;
@@ -1823,8 +1830,10 @@ public class MainForm : Form, HelpCaller
                 for(int tabIndex = 0;tabIndex<i;tabIndex++)
                 {
                     // Groups whose Save is "NO", in any letter case, are left out; a missing Save
-                    // means the group is saved.
-                    if (Data.GetConfig().ParamGroups[tabIndex].Save == null || !Data.GetConfig().ParamGroups[tabIndex].Save.ToUpper().Equals("NO"))
+                    // means the group is saved. Hidden and dropped groups have no page, so the
+                    // group is found by the page name, which is its Ident.
+                    ParamGroup paramGroup = config.ParamGroups.Find(group => group.Ident == tabControl.TabPages[tabIndex].Name);
+                    if (paramGroup.Save == null || !paramGroup.Save.ToUpper().Equals("NO"))
                     {
                         // The section header is the tab page name; StartSection accepts it on load
                         // with or without the "Tk:" prefix.
@@ -1836,7 +1845,7 @@ public class MainForm : Form, HelpCaller
                         {
                             int subIndex = GetSubTabRealIndex(tabIndex);
 
-                            for (int i2 = 0; i2 < Data.GetConfig().ParamGroups[tabIndex].SubGroups.Count; i2++)
+                            for (int i2 = 0; i2 < paramGroup.SubGroups.Count; i2++)
                             {
                                 controls = subTabControl[subIndex].GetControl(i2).Controls;
 
@@ -1910,6 +1919,10 @@ public class MainForm : Form, HelpCaller
             }
             catch (Exception)
             {
+                if (writer != null)
+                {
+                    writer.Close();
+                }
                 ErrorHandler.ShowError("Tk:ElroRel:ERR_FILE_WRITE", filename);
             }
         }
@@ -2294,6 +2307,8 @@ public class MainForm : Form, HelpCaller
                 {
 					//probably the param name is not evailable in the selected module. Probalby the datfile does not belong to selected module.
 					ErrorMsg = "Error_Load";
+					// Ends the read at this line, as an unknown section does.
+					throw new Exception(Txt.GetText("Tk:ElroRel:MISSING_INSTANCE") + " " + tagName);
 				}
 
                 if (typeof(RangeParam).Equals(param.GetType()))

@@ -52,12 +52,19 @@ namespace ElroRel
 			return labelWidth + REST_WIDTH + MARGIN;
 		}
 
+		/// <summary>
+		/// Without a Param attached there is no help to show.
+		/// </summary>
 		protected void paramComp_HelpRequested(object sender, HelpEventArgs hlpevent) {
-			helpCaller.SetHelp(GetParam().Help);
+			if (GetParam() != null) {
+				helpCaller.SetHelp(GetParam().Help);
+			}
 		}
 
 		protected void paramComp_MouseMove(object sender, MouseEventArgs e) {
-			helpCaller.SetHelp(GetParam().Help);
+			if (GetParam() != null) {
+				helpCaller.SetHelp(GetParam().Help);
+			}
 		}
 
         /// <summary>

@@ -161,8 +161,10 @@ namespace ElroRel
             switch (evt.KeyCode)
             {
                 case Keys.Escape:
-                    textBox1.Parent.Focus();
+                    // The old text is back before focus moves, so OnLeave writes it and not the
+                    // edited one.
                     textBox1.Text = oldValue;
+                    textBox1.Parent.Focus();
                     update = true;
                     break;
                 case Keys.Enter:
@@ -179,6 +181,16 @@ namespace ElroRel
                 case Keys.D7:
                 case Keys.D8:
                 case Keys.D9:
+                case Keys.NumPad0:
+                case Keys.NumPad1:
+                case Keys.NumPad2:
+                case Keys.NumPad3:
+                case Keys.NumPad4:
+                case Keys.NumPad5:
+                case Keys.NumPad6:
+                case Keys.NumPad7:
+                case Keys.NumPad8:
+                case Keys.NumPad9:
                 case Keys.Decimal:
                     if (update)
                     {
@@ -289,7 +301,7 @@ namespace ElroRel
                         }
                         else
                         {
-                            textBox1.Enabled = true;
+                            textBox1.Enabled = !Data.GetInstance().ToolUser.isDefaultUser();
                         }
                     }
                     else if (param.RefCResultNoMatch == "ViewOnly")
@@ -298,7 +310,7 @@ namespace ElroRel
                     }
                     else
                     {
-                        textBox1.Enabled = true;
+                        textBox1.Enabled = !Data.GetInstance().ToolUser.isDefaultUser();
                     }
                 } // ende Fallunterscheidungen
                 #endregion
@@ -402,7 +414,7 @@ namespace ElroRel
                 else {
                     float floatValue;
                     if (KlaModInt.GetInstance().ReadValueFloat(param.Address, param.Type, out floatValue)) {
-                        if (floatValue != oldIntValue) {
+                        if (floatValue != oldFloatValue) {
                             textBox1.Text = Convert.ToString(floatValue);
                             if (textBox1.BackColor != Color.White) {
                                 textBox1.BackColor = Color.White;

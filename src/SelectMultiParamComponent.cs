@@ -202,7 +202,7 @@ namespace ElroRel
                     {
                         for (int i = 0; i < param.Selections.Count; i++)
                         {
-                            checkBoxes[i].Enabled = true;
+                            checkBoxes[i].Enabled = !Data.GetInstance().ToolUser.isDefaultUser();
                         }
                     }
                 }
@@ -217,7 +217,7 @@ namespace ElroRel
                 {
                     for (int i = 0; i < param.Selections.Count; i++)
                     {
-                        checkBoxes[i].Enabled = true;
+                        checkBoxes[i].Enabled = !Data.GetInstance().ToolUser.isDefaultUser();
                     }
                 }
             }

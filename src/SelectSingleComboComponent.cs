@@ -50,11 +50,12 @@ namespace ElroRel
             }
 
 
+            // One handler each for the whole box, not one per item.
+            comboBox.SelectedValueChanged += CheckedChanged;
+            comboBox.HelpRequested += paramComp_HelpRequested;
             for (int i = 0; i < param.Selections.Count; i++)
             {
                 comboBox.Items.Add(Txt.GetToken(param.Selections[i].text));
-                comboBox.SelectedValueChanged += CheckedChanged;
-                comboBox.HelpRequested += paramComp_HelpRequested;
 
                 // Default users get a disabled box. For other users the group display mode
                 // applies, then the parameter's DisplayParam overrides it.
@@ -151,7 +152,7 @@ namespace ElroRel
                     }
                     else
                     {
-                        comboBox.Enabled = true;
+                        comboBox.Enabled = !Data.GetInstance().ToolUser.isDefaultUser();
                     }
                 }
                 else if (param.RefCResultNoMatch == "ViewOnly")
@@ -160,7 +161,7 @@ namespace ElroRel
                 }
                 else
                 {
-                    comboBox.Enabled = true;
+                    comboBox.Enabled = !Data.GetInstance().ToolUser.isDefaultUser();
                 }
             }
             #endregion

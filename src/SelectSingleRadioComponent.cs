@@ -192,7 +192,7 @@ namespace ElroRel
                     else
                     {
                         for (int i = 0; i < param.Selections.Count; i++)
-                            radioButtons[i].Enabled = true;
+                            radioButtons[i].Enabled = !Data.GetInstance().ToolUser.isDefaultUser();
                     }
                 }
                 else
@@ -205,7 +205,7 @@ namespace ElroRel
                     else
                     {
                         for (int i = 0; i < param.Selections.Count; i++)
-                            radioButtons[i].Enabled = true;
+                            radioButtons[i].Enabled = !Data.GetInstance().ToolUser.isDefaultUser();
                     }
                 }
             }

@@ -28,6 +28,10 @@ namespace ElroRel
 
         public static void SetTxt(String Lang)
         {
+            if (instance == null)
+            {
+                instance = new Txt();
+            }
             instance.currentLanguage = Lang;
             
             if (Utils.GetBaseDir().CompareTo(".") == 0)
@@ -44,6 +48,10 @@ namespace ElroRel
 
         public static String GetCurrentLanguage()
         {
+            if (instance == null)
+            {
+                instance = new Txt();
+            }
             return instance.currentLanguage;
         }
 
@@ -60,6 +68,9 @@ namespace ElroRel
                 if (retText == null)
                 {
                     string tmpKey = key.Substring(3);
+                    // A key without a section part has no "All" fallback.
+                    if (tmpKey.IndexOf(":") < 0)
+                        return key;
                     tmpKey = tmpKey.Substring(tmpKey.IndexOf(":"));
                     tmpKey = "All" + tmpKey;
                     retText = instance.token.GetValue(tmpKey);

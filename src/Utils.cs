@@ -89,9 +89,9 @@ namespace ElroRel
 
             value = value.ToUpper();
 
-            result = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
-
-            if (result >= min && result <= max)
+            // Text that is no number gives false and the error, as ParseInt does.
+            if (float.TryParse(value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out result)
+                && result >= min && result <= max)
             {
                 return true;
             }

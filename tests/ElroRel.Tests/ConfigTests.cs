@@ -67,6 +67,17 @@ namespace ElroRel.Tests
             Assert.Equal("LEVEL", config.FindParamName("GAIN_SELECT", 1).RefAParam);
             Assert.Equal("ViewOnly", config.FindParamName("LIMIT", 1).RefCResultNoMatch);
             Assert.Equal(2, config.FindParamName("OUTPUT1", 2).SubGroupParam);
+
+            // A parameter's own DISPLAY and SIZE win over its template's; the size moves the next address.
+            File.WriteAllLines("Config/Devices/Templates.dat", new[] { "[LABEL]", "TYPE=STRING", "SIZE=8", "[MODES]", "TYPE=UCHAR", "VALUES=0,1" });
+            File.WriteAllLines("Config/Devices/Module.dat", new[] { "[TITLE]", "GROUP=1", "COMMON=LABEL", "SIZE=16",
+                "[STATE]", "GROUP=1", "COMMON=MODES", "DISPLAY=ViewOnly", "[NEXT]", "GROUP=1", "TYPE=UCHAR" });
+            Config templates = new Config();
+            new ConfigIniReader().ReadFile("Templates.dat", null, templates);
+            Config module = new Config();
+            new ConfigIniReader().ReadFile("Module.dat", templates, module);
+            Assert.Equal(new short[] { 0, 16, 17 }, module.Parameters.Select(p => p.Address));
+            Assert.Equal("ViewOnly", module.FindParamName("STATE", 0).DisplayParam);
         }
 
         [Fact]
@@ -83,13 +94,18 @@ namespace ElroRel.Tests
         [Fact]
         public void TextsComeFromTheLanguageFileWithTheirFallbacks()
         {
+            Assert.Equal("GER", Txt.GetCurrentLanguage());
             Assert.Equal("Datei", Txt.GetText("Tk:ElroRel:MENU_FILE"));
             Assert.Equal("Abbrechen", Txt.GetText("Tk:ElroRel:BUTTON_CANCEL"));
             Assert.Equal("Warnung", Txt.GetToken("Tk:TITLE_WARN"));
             Assert.Equal("Drehzahl", Txt.GetToken("Tk:SPEED"));
             Assert.Equal("Tk:ElroRel:NO_SUCH_KEY", Txt.GetText("Tk:ElroRel:NO_SUCH_KEY"));
             Assert.Equal("plain", Txt.GetText("plain"));
+            Assert.Equal("Tk:NO_SECTION", Txt.GetText("Tk:NO_SECTION"));
 
+            Txt.SetTxt("ENG");
+            Assert.Equal("File", Txt.GetText("Tk:ElroRel:MENU_FILE"));
+            TestEnvironment.NextStart();
             Txt.SetTxt("ENG");
             Assert.Equal("File", Txt.GetText("Tk:ElroRel:MENU_FILE"));
         }

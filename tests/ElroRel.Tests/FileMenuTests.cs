@@ -129,6 +129,7 @@ namespace ElroRel.Tests
 
             Assert.Contains("Die Datei gehört nicht zum gewählten Modul. Fehlende Instanz:", shown);
             Assert.Contains("controller.dat in Zeile 3\nSPEED=111", shown);
+            Assert.EndsWith("controller.dat (3): Die Datei gehört nicht zum gewählten Modul. Fehlende Instanz: SPEED", TestEnvironment.Status(form));
         }
 
         [Fact]
@@ -155,6 +156,30 @@ namespace ElroRel.Tests
             asked = Run("loadToolStripMenuItem_Click", Path.GetFullPath("range.dat"), "Alle überspringen");
             Assert.DoesNotContain("TRIM", asked);
             Assert.Equal("3", ReadModule("OFFSET"));
+        }
+
+        [Fact]
+        public void PagesAndBackupFollowTheGroupsThatTheUserLevelShows()
+        {
+            // A group above the level and a group whose only parameter is above it come before a
+            // group with sub pages and a group that is not saved.
+            File.WriteAllLines("Config/Devices/Sensor/0x00B20002.dat", new[] { "[GLOBAL]",
+                "GROUP=Tk:KALIB", "IDENT=KALIB", "USER=SYSTEM", "GROUP=Tk:SETTINGS", "IDENT=SETTINGS", "USER=DEFAULT",
+                "GROUP=Tk:IO", "IDENT=IO", "USER=DEFAULT", "SUBGROUP=Tk:INPUTS", "SUBGROUP=Tk:OUTPUTS",
+                "GROUP=Tk:CLOCK", "IDENT=CLOCK", "USER=DEFAULT", "SAVE=NO",
+                "[CAL_GAIN]", "GROUP=1", "TYPE=UINT", "[LIMIT]", "GROUP=2", "USER=SYSTEM", "TYPE=UINT",
+                "[INPUT1]", "GROUP=3", "SUBGROUP=1", "TYPE=UINT", "[OUTPUT1]", "GROUP=3", "SUBGROUP=2", "TYPE=UINT",
+                "[SEC]", "GROUP=4", "TYPE=UCHAR" });
+            Start(UserLevel.DEFAULT, "Demo-Sensor");
+            SetModule("INPUT1", 321);
+            TestEnvironment.Tick(form);
+
+            TabControl tabs = (TabControl)TestEnvironment.Get(form, "tabControl");
+            Assert.Equal(new[] { "Ein-/Ausgänge", "Uhr", "Messwerte" }, tabs.TabPages.Cast<TabPage>().Select(page => page.Text));
+            Assert.Equal("321", TestEnvironment.Controls(form).OfType<RangeParamComponent>().Where(c => c.GetParam().Name == "INPUT1")
+                .SelectMany(c => TestEnvironment.Controls(c).OfType<TextBox>()).First().Text);
+            Run("saveToolStripMenuItem_Click", Path.GetFullPath("sensor.dat"));
+            Assert.Equal(new[] { "[IO]", "INPUT1=321", "OUTPUT1=0", "" }, File.ReadAllLines("sensor.dat").Skip(1));
         }
 
         private bool[] FileMenu()

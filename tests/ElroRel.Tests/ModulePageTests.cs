@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -133,6 +134,15 @@ namespace ElroRel.Tests
             SetModule("ENABLE", 1);
             ShowPage(1, 2);
             Assert.True(Part<TextBox>("LIMIT").Enabled);
+
+            // Shown to a default user, the limit stays view-only whatever the reference says.
+            form.Dispose();
+            string description = "Config/Devices/Controller/0x00A10001.dat";
+            File.WriteAllText(description, File.ReadAllText(description).Replace("USER=OPERATOR\nTYPE=UINT\nREFC", "TYPE=UINT\nREFC"));
+            Start(UserLevel.DEFAULT);
+            SetModule("ENABLE", 1);
+            ShowPage(1, 3);
+            Assert.False(Part<TextBox>("LIMIT").Enabled);
         }
 
         [Fact]
@@ -154,13 +164,22 @@ namespace ElroRel.Tests
             Assert.Equal(-250, (short)ReadModule("OFFSET"));
             Assert.Equal("", TestEnvironment.Status(form));
 
+            // Escape that reaches the focused field restores its text, and the module keeps its value.
+            DateTime until = DateTime.Now.AddSeconds(10);
+            while (!offset.Focused && DateTime.Now < until)
+            {
+                offset.Focus();
+                Application.DoEvents();
+            }
             Enter("OFFSET", "77", Keys.Escape);
             Assert.Equal("-250", offset.Text);
+            Assert.Equal(-250, (short)ReadModule("OFFSET"));
 
             Enter("ADDRESS", "0x7FFF");
             Assert.Equal(0x7FFF, ReadModule("ADDRESS"));
             Assert.Equal(Color.IndianRed, Enter("ADDRESS", "0x8000").BackColor);
 
+            Assert.Equal(Color.IndianRed, Enter("GAIN_FACTOR", "abc").BackColor);
             Enter("GAIN_FACTOR", "2.5");
             float gain;
             MelvatecModInt.GetInstance().ReadValueFloat(Component("GAIN_FACTOR").GetParam().Address, ParamType.KD_FLOAT, out gain);
