@@ -28,6 +28,10 @@ namespace ElroRel.Tests
                 }
             }
             Directory.SetCurrentDirectory(dir);
+            // Mono's file dialogs open in the folder kept in ~/.mono/mwf_config; one that no longer
+            // exists opens its Desktop, which refuses a typed path, so they open here instead.
+            typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig")
+                .GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", dir });
             Utils.SetBaseDir(".");
             NextStart();
             return dir;
