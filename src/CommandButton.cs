@@ -70,46 +70,46 @@ namespace ElroRel
                             // Reads the decimal digits as hex to get packed BCD: 45 seconds
                             // becomes 0x45, i.e. 69. The other fields use the same encoding.
                             dateTimeValueSecond = Convert.ToInt32(dateTimeValueSecond.ToString(), 16);
-                            KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueSecond);
+                            MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueSecond);
                         }
                         else if (parameters[i].Name.Equals("MIN"))
                         {
                             dateTimeValueMinutes = Convert.ToInt32(dateTimeValueMinutes.ToString(), 16);
-                            KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueMinutes);
+                            MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueMinutes);
                         }
                         else if (parameters[i].Name.Equals("HOURS"))
                         {
                             dateTimeValueHour = Convert.ToInt32(dateTimeValueHour.ToString(), 16);
-                            KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueHour);
+                            MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueHour);
                         }
                         else if (parameters[i].Name.Equals("DAY"))
                         {
                             dateTimeValueDay = Convert.ToInt32(dateTimeValueDay.ToString(), 16);
-                            KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueDay);
+                            MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueDay);
                         }
                         else if (parameters[i].Name.Equals("DATE"))
                         {
                             dateTimeValueData = Convert.ToInt32(dateTimeValueData.ToString(), 16);
-                            KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueData);
+                            MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueData);
                         }
                         else if (parameters[i].Name.Equals("MONTH"))
                         {
                             dateTimeValueMonth = Convert.ToInt32(dateTimeValueMonth.ToString(), 16);
-                            KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueMonth);
+                            MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueMonth);
                         }
                         else if (parameters[i].Name.Equals("YEAR"))
                         {
                             dateTimeValueYear = Convert.ToInt32(dateTimeValueYear.ToString(), 16);
-                            KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueYear);
+                            MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueYear);
                             break;
                         }
                     }
 
                     // The command is sent only after 64 succeeds; either failure shows the same
                     // error.
-                    if (KlaModInt.GetInstance().SendCommand(64u))
+                    if (MelvatecModInt.GetInstance().SendCommand(64u))
                     {
-                        if (KlaModInt.GetInstance().SendCommand((uint)command.Value))
+                        if (MelvatecModInt.GetInstance().SendCommand((uint)command.Value))
                             ErrorHandler.ShowError("CMD_EXEC", Txt.GetToken(command.Name));
                         else
                             ErrorHandler.ShowError("ERR_CMD", Txt.GetToken(command.Name));
@@ -125,13 +125,13 @@ namespace ElroRel
                 var message = "";
                 // Only the two named modules skip the extra format note in the first warning.
                 if (Txt.GetCurrentLanguage().Equals("GER"))
-                    if (KlaModInt.GetInstance().GetModuleName().Equals("Evlalio-Logger") || KlaModInt.GetInstance().GetModuleName().Equals("Charge-Monitor"))
+                    if (MelvatecModInt.GetInstance().GetModuleName().Equals("Evlalio-Logger") || MelvatecModInt.GetInstance().GetModuleName().Equals("Charge-Monitor"))
                         message = Txt.GetToken(command.Protect) + " " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + ".";
                     else
                         message = Txt.GetToken(command.Protect) + " " + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") +
                                     ".\n" + Txt.GetToken("Tk:SetTimeWarningFormat");
                 else
-                    if (KlaModInt.GetInstance().GetModuleName().Equals("Evlalio-Logger") || KlaModInt.GetInstance().GetModuleName().Equals("Charge-Monitor"))
+                    if (MelvatecModInt.GetInstance().GetModuleName().Equals("Evlalio-Logger") || MelvatecModInt.GetInstance().GetModuleName().Equals("Charge-Monitor"))
                     message = Txt.GetToken(command.Protect) + " " + DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") + ".";
                 else
                     message = Txt.GetToken(command.Protect) + " " + DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss") +
@@ -158,44 +158,44 @@ namespace ElroRel
                             if (parameters[i].Name.Equals("SEC"))
                             {
                                 dateTimeValueSecond = Convert.ToInt32(dateTimeValueSecond.ToString(), 16);
-                                KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueSecond);
+                                MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueSecond);
                             }
                             else if (parameters[i].Name.Equals("MIN"))
                             {
                                 dateTimeValueMinutes = Convert.ToInt32(dateTimeValueMinutes.ToString(), 16);
-                                KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueMinutes);
+                                MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueMinutes);
                             }
                             else if (parameters[i].Name.Equals("HOURS"))
                             {
                                 dateTimeValueHour = Convert.ToInt32(dateTimeValueHour.ToString(), 16);
-                                KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueHour);
+                                MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueHour);
                             }
                             else if (parameters[i].Name.Equals("DAY"))
                             {
                                 dateTimeValueDay = Convert.ToInt32(dateTimeValueDay.ToString(), 16);
-                                KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueDay);
+                                MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueDay);
                             }
                             else if (parameters[i].Name.Equals("DATE"))
                             {
                                 dateTimeValueData = Convert.ToInt32(dateTimeValueData.ToString(), 16);
-                                KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueData);
+                                MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueData);
                             }
                             else if (parameters[i].Name.Equals("MONTH"))
                             {
                                 dateTimeValueMonth = Convert.ToInt32(dateTimeValueMonth.ToString(), 16);
-                                KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueMonth);
+                                MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueMonth);
                             }
                             else if (parameters[i].Name.Equals("YEAR"))
                             {
                                 dateTimeValueYear = Convert.ToInt32(dateTimeValueYear.ToString(), 16);
-                                KlaModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueYear);
+                                MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueYear);
                                 break;
                             }
                         }
                         // 16 is sent only if command 64 succeeded; the success message needs both
                         // sends to succeed.
-                        if (KlaModInt.GetInstance().SendCommand((uint)command.Value))
-                            if (KlaModInt.GetInstance().SendCommand(16u))
+                        if (MelvatecModInt.GetInstance().SendCommand((uint)command.Value))
+                            if (MelvatecModInt.GetInstance().SendCommand(16u))
                                 ErrorHandler.ShowError("CMD_EXEC", Txt.GetToken(command.Name));
                             else
                                 ErrorHandler.ShowError("ERR_CMD", Txt.GetToken(command.Name));
@@ -229,7 +229,7 @@ namespace ElroRel
                     return;
                 }
 
-            if (KlaModInt.GetInstance().SendCommand((uint)command.Value))
+            if (MelvatecModInt.GetInstance().SendCommand((uint)command.Value))
                 ErrorHandler.ShowError("CMD_EXEC", Txt.GetToken(command.Name));
             else
                 ErrorHandler.ShowError("ERR_CMD", Txt.GetToken(command.Name));

@@ -115,7 +115,7 @@ namespace ElroRel
         string RefCResultNoMatch;
         int SubGroupParam;
         
-		KlaModIntParam klaModIntParam;
+		MelvatecModIntParam klaModIntParam;
 
         /** @brief Constructor
         *	@return void
@@ -403,7 +403,7 @@ namespace ElroRel
 
 			// The tag name here keeps its original case, unlike in AddTag. A new object is added
 			// for every line, and repeated tags are not merged.
-			klaModIntParam = new KlaModIntParam(group, tagName, tagValue);
+			klaModIntParam = new MelvatecModIntParam(group, tagName, tagValue);
 			klaModIntConfig.AddKlaModIntParam(klaModIntParam);
 		}
 		
@@ -856,8 +856,8 @@ namespace ElroRel
         public void ReadFile(int signature, Config baseConfig, Config config)
 		{
 			// The signature argument is not used. The name comes from the module directory and the
-			// KlaModInt signature string.
-			String filename = KlaModInt.GetInstance().GetModuleDir() + KlaModInt.GetInstance().GetSignatureString() + ".dat";
+			// MelvatecModInt signature string.
+			String filename = MelvatecModInt.GetInstance().GetModuleDir() + MelvatecModInt.GetInstance().GetSignatureString() + ".dat";
 			ReadFile(filename, baseConfig, config);
 		}
 

@@ -6,6 +6,6 @@ namespace ElroRel
         /// Pairs an integer handle with a device info record.
         /// </summary>
         public int handle;
-        public KlaModInt.DEV_INFO_TYPE device;
+        public MelvatecModInt.DEV_INFO_TYPE device;
     }
 }

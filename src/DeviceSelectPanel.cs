@@ -8,7 +8,7 @@ namespace ElroRel
 {
 	class DeviceSelectPanel : ContainerControl
 	{
-		public delegate void SelectDeviceFunc(int selectedDevice, KlaModInt.DEV_INFO_TYPE devInfo);
+		public delegate void SelectDeviceFunc(int selectedDevice, MelvatecModInt.DEV_INFO_TYPE devInfo);
 		
 		private enum KLA_RET_TYPE
 		{
@@ -315,7 +315,7 @@ namespace ElroRel
 			// While this flag is set, listView1_ColumnClick ignores clicks, so a re-sort cannot
 			// rebuild the list in the middle of an update.
 			updateList = true;
-			KlaModInt ModInt = KlaModInt.GetInstance();
+			MelvatecModInt ModInt = MelvatecModInt.GetInstance();
 			
 			ListViewItem lvItem;
 
@@ -348,7 +348,7 @@ namespace ElroRel
 			
 			for(int i=0; i<devices.Count; ++i)
 			{
-				KlaModInt.DEV_INFO_TYPE dev = devices[i].device;
+				MelvatecModInt.DEV_INFO_TYPE dev = devices[i].device;
 
 				string modStr = ModInt.GetModeString(dev.DevMode);
 				string ipAdrStr = "";
@@ -413,7 +413,7 @@ namespace ElroRel
 		{
 			if (!updateList)
 			{
-				KlaModInt ModInt = KlaModInt.GetInstance();
+				MelvatecModInt ModInt = MelvatecModInt.GetInstance();
 				int count = 0;
 				// Each click on the same column flips its order. The new order and the new column
 				// are stored in KlaSettings so they are used again next time.
@@ -478,7 +478,7 @@ namespace ElroRel
 				
 					for(int i=0; i<devices.Count; ++i)
 					{
-						KlaModInt.DEV_INFO_TYPE dev = devices[i].device;
+						MelvatecModInt.DEV_INFO_TYPE dev = devices[i].device;
 		
 						string modStr = ModInt.GetModeString(dev.DevMode);
 						string ipAdrStr = "";
@@ -560,7 +560,7 @@ namespace ElroRel
 		{
 			// A selectedHandle of 0 means nothing is selected, so the device call is skipped and
 			// the error is shown instead.
-			if(selectedHandle != 0 && KlaModInt.GetInstance().ExitBootMode(selectedHandle))
+			if(selectedHandle != 0 && MelvatecModInt.GetInstance().ExitBootMode(selectedHandle))
 			{
 				// NoErrorMessage;
 			}
@@ -572,7 +572,7 @@ namespace ElroRel
 
 		void bootModeToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if(selectedHandle != 0 && KlaModInt.GetInstance().InitBootMode(selectedHandle))
+			if(selectedHandle != 0 && MelvatecModInt.GetInstance().InitBootMode(selectedHandle))
 			{
 				// NoErrorMessage;
 			}
@@ -593,7 +593,7 @@ namespace ElroRel
 				if(ofd.ShowDialog() == DialogResult.OK)
 				{
 					string hexFile = ofd.FileName;
-					if(selectedHandle != 0 && KlaModInt.GetInstance().LoadFirmware(selectedHandle, hexFile))
+					if(selectedHandle != 0 && MelvatecModInt.GetInstance().LoadFirmware(selectedHandle, hexFile))
 					{
 						// NoErrorMessage;
 					}
@@ -780,7 +780,7 @@ namespace ElroRel
 				// Percent starts at 1 so the loop polls at least once; it ends only when the
 				// status reports 0, a cancel is requested, or -1 is reported. A non-OK status
 				// leaves percent unchanged and the loop polls again.
-				if (KlaModInt.GetInstance().GetDescTransferStatus(selectedHandle, &percent) == (int)KLA_RET_TYPE.KLA_RET_OK)
+				if (MelvatecModInt.GetInstance().GetDescTransferStatus(selectedHandle, &percent) == (int)KLA_RET_TYPE.KLA_RET_OK)
 				{
 					// -1 is the failure value. prog_Error carries it to RunWorkerCompleted,
 					// because a plain return otherwise looks like success there.
@@ -841,7 +841,7 @@ namespace ElroRel
 				// read from KlaSettings, such as "DBC", "Symbol" or "A2L". Any other name gets no
 				// extension or filter.
 				exportType = sender.ToString();
-				KlaModInt.DEV_INFO_TYPE dev = devices[selectedIdx].device;
+				MelvatecModInt.DEV_INFO_TYPE dev = devices[selectedIdx].device;
 				
 				using (DBCExportForm exportOption = new DBCExportForm(exportType))
 				if (exportOption.ShowDialog(this) == DialogResult.OK)
@@ -876,7 +876,7 @@ namespace ElroRel
 			  			// and the file name mod.dbc.
 			  			KlaSettings.GetInstance().DBCFolder = System.IO.Path.GetDirectoryName(exportDBC_d.FileName);
 			  			Console.WriteLine("typeMask [Hex] = 0x{0:X8}", exportOption.GetOptionMask());
-						ret = KlaModInt.GetInstance().GetDescData(selectedHandle,
+						ret = MelvatecModInt.GetInstance().GetDescData(selectedHandle,
 			  			                                      exportOption.GetOptionMask(),
 			  			                                      KlaSettings.GetInstance().DBCFolder,
 			  			                                      System.IO.Path.GetFileName(exportDBC_d.FileName));
@@ -922,7 +922,7 @@ namespace ElroRel
 		/// <summary>
 		/// With no selection, this falls back to the first device in the list.
 		/// </summary>
-		public KlaModInt.DEV_INFO_TYPE GetSelectedDeviceInfo()
+		public MelvatecModInt.DEV_INFO_TYPE GetSelectedDeviceInfo()
 		{
 			int selectedIdx = GetSelectedIndex();
 			if(selectedIdx >= 0)
@@ -947,7 +947,7 @@ namespace ElroRel
 				// CriticalSectionTimer1.
 				CriticalSectionTimer1 = true;
 
-				if (KlaModInt.GetInstance().DeviceListChanged())
+				if (MelvatecModInt.GetInstance().DeviceListChanged())
 				{
 					try
 					{

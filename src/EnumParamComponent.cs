@@ -59,7 +59,7 @@ namespace ElroRel
                 int value = param.Values[comboBox.SelectedIndex];
                 if (value != oldIntValue)
                 {
-                    KlaModInt.GetInstance().WriteValue(param.Address, param.Type, (uint)value);
+                    MelvatecModInt.GetInstance().WriteValue(param.Address, param.Type, (uint)value);
                     oldIntValue = value;
                 }
             }
@@ -69,13 +69,13 @@ namespace ElroRel
         {
             int value;
 
-            if (!KlaModInt.GetInstance().DataChanged(param.Address, param.Type, 0))
+            if (!MelvatecModInt.GetInstance().DataChanged(param.Address, param.Type, 0))
             {
                 return true; // no change ==> nothing to do
             }
 
             updateActive = true;
-            bool read = KlaModInt.GetInstance().ReadValue(param.Address, param.Type, out value);
+            bool read = MelvatecModInt.GetInstance().ReadValue(param.Address, param.Type, out value);
             if (read && value != oldIntValue)
             {
                 comboBox.SelectedIndex = Array.IndexOf(param.Values, value);

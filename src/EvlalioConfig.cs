@@ -570,12 +570,12 @@ namespace ElroRel
         private List<Command> commands;
         private List<ParamGroup> paramGroups;
         private List<Param> parameters;
-        private List<KlaModIntParam> klaModIntParameters;
+        private List<MelvatecModIntParam> klaModIntParameters;
 
         internal List<Command> Commands { get { return commands; } }
         internal List<ParamGroup> ParamGroups { get { return paramGroups; } }
         internal List<Param> Parameters { get { return parameters; } }
-        internal List<KlaModIntParam> KlaModIntParameters { get { return klaModIntParameters; } }
+        internal List<MelvatecModIntParam> KlaModIntParameters { get { return klaModIntParameters; } }
         internal int MeasTab { get { return measTab; } }
 
         private int measTab = -1;
@@ -587,7 +587,7 @@ namespace ElroRel
             commands = new List<Command>();
             paramGroups = new List<ParamGroup>();
             parameters = new List<Param>();
-            klaModIntParameters = new List<KlaModIntParam>();
+            klaModIntParameters = new List<MelvatecModIntParam>();
         }
 
         public void AddParamGroup(ParamGroup group)
@@ -602,7 +602,7 @@ namespace ElroRel
         {
             this.parameters.Add(param);
         }
-        public void AddKlaModIntParam(KlaModIntParam param)
+        public void AddKlaModIntParam(MelvatecModIntParam param)
         {
             this.klaModIntParameters.Add(param);
         }
@@ -641,9 +641,9 @@ namespace ElroRel
         /// <summary>
         /// A null group matches any group. The first match wins.
         /// </summary>
-        public KlaModIntParam FindKlaModIntParamName(string name, string group)
+        public MelvatecModIntParam FindKlaModIntParamName(string name, string group)
         {
-            foreach (KlaModIntParam p in klaModIntParameters)
+            foreach (MelvatecModIntParam p in klaModIntParameters)
             {
                 if (group == null)
                 {

@@ -171,7 +171,7 @@ public class MainForm : Form, HelpCaller
 
         dir = Utils.GetBaseDir();
 
-        if (!KlaModInt.GetInstance().Init(dir))
+        if (!MelvatecModInt.GetInstance().Init(dir))
         {
             ErrorHandler.ShowError("Tk:ElroRel:ERR_SERIAL");
         }
@@ -257,10 +257,10 @@ public class MainForm : Form, HelpCaller
         }
     }
 
-    public void DisplaySelectedDevice(int device, KlaModInt.DEV_INFO_TYPE devInfo)
+    public void DisplaySelectedDevice(int device, MelvatecModInt.DEV_INFO_TYPE devInfo)
     {
         selectedDevice = device;
-        KlaModInt.GetInstance().ForceUpdate = true;
+        MelvatecModInt.GetInstance().ForceUpdate = true;
 
         SelectDevice(selectedDevice, devInfo);
 
@@ -298,7 +298,7 @@ public class MainForm : Form, HelpCaller
             stillConnected = true;
             toolStripStatusLabel1.Text = Txt.GetText("Tk:ElroRel:CONNECTED");
             toolStripStatusLabel1.BackColor = Color.Green;
-            toolStripModul.Text = KlaModInt.GetInstance().GetModuleName() + " " + KlaModInt.GetInstance().GetSignatureString() + " " + KlaModInt.GetInstance().GetModuleInformation();
+            toolStripModul.Text = MelvatecModInt.GetInstance().GetModuleName() + " " + MelvatecModInt.GetInstance().GetSignatureString() + " " + MelvatecModInt.GetInstance().GetModuleInformation();
         }
         else
         {
@@ -871,8 +871,8 @@ public class MainForm : Form, HelpCaller
 	private void tabControl_SelectedIndexChanged(object sender, EventArgs e)
 	{
         int i = 0;
-        KlaModInt klaModInt = KlaModInt.GetInstance();
-        klaModInt.ReadModuleData(deviceSelectPanel.GetSelectedDevice());
+        MelvatecModInt modInt = MelvatecModInt.GetInstance();
+        modInt.ReadModuleData(deviceSelectPanel.GetSelectedDevice());
         Config config = Data.GetConfig();
         if (tabControl.SelectedIndex >= 0)
         {
@@ -949,9 +949,9 @@ public class MainForm : Form, HelpCaller
 	{
 	}
 
-    public void SelectDevice(int device, KlaModInt.DEV_INFO_TYPE deviceInfo)
+    public void SelectDevice(int device, MelvatecModInt.DEV_INFO_TYPE deviceInfo)
     {
-        KlaModInt.GetInstance().SetSelectedDevice(device, deviceInfo);
+        MelvatecModInt.GetInstance().SetSelectedDevice(device, deviceInfo);
 
         // Layout stays suspended while the tabs are rebuilt, so the form is redrawn once
         // afterwards.
@@ -962,7 +962,7 @@ public class MainForm : Form, HelpCaller
         this.statusStrip1.SuspendLayout();
         this.SuspendLayout();
 
-        if (KlaModInt.GetInstance().IsConnected())
+        if (MelvatecModInt.GetInstance().IsConnected())
         {
             SetConnectedText(EnumConn.CONNECTED);
         }
@@ -1001,7 +1001,7 @@ public class MainForm : Form, HelpCaller
         // The timer ticks on the UI thread, so Invoke runs ShowSelectDeviceForm at once; it needs
         // a window handle, hence the wait. ShowSelectDeviceForm stops the timer, so this branch
         // runs once per lost connection until a device is chosen again.
-        if (!KlaModInt.GetInstance().IsConnected())
+        if (!MelvatecModInt.GetInstance().IsConnected())
         {
             while (!this.IsHandleCreated)
             {
@@ -1049,7 +1049,7 @@ public class MainForm : Form, HelpCaller
                     }
 
                     String teleText = "";
-                    teleText = KlaModInt.GetInstance().ReadMeasurement(this.currentChannel);
+                    teleText = MelvatecModInt.GetInstance().ReadMeasurement(this.currentChannel);
                     if ((teleText != null) && (channelText != null))
                     {
                         if (teleText.Length > 0)
@@ -1074,12 +1074,12 @@ public class MainForm : Form, HelpCaller
                 else
                 {
                     // forceUpdate holds one flag per visible tab and is consumed once. It sets
-                    // KlaModInt.ForceUpdate for this pass, and that is cleared again after the
+                    // MelvatecModInt.ForceUpdate for this pass, and that is cleared again after the
                     // loop.
                     if (forceUpdate[tabIndex])
                     {
                         forceUpdate[tabIndex] = false;
-                        KlaModInt.GetInstance().ForceUpdate = true;
+                        MelvatecModInt.GetInstance().ForceUpdate = true;
                     }
 
                     if (Data.GetConfig().ParamGroups.Count > 0)
@@ -1107,7 +1107,7 @@ public class MainForm : Form, HelpCaller
 
                         // Sending is held off while the controls refresh their values. It is
                         // enabled again after the loop.
-                        KlaModInt.GetInstance().SendEnabled = false;
+                        MelvatecModInt.GetInstance().SendEnabled = false;
                         for (int j = 0; j < controls.Count; j++)
                         {
                             ParamComponent paramComp = (ParamComponent)controls[j];
@@ -1145,11 +1145,11 @@ public class MainForm : Form, HelpCaller
                                                 // match.
                                                 if (paramComp.GetParam().RefCParam.ToUpper().Equals(param.Name))
                                                 {
-                                                    paramComp.GetParam().ResultRefC = KlaModInt.GetInstance().GetParamValue(param);
+                                                    paramComp.GetParam().ResultRefC = MelvatecModInt.GetInstance().GetParamValue(param);
 
                                                     if (typeof(SelectParam).Equals(paramComp.GetParam().GetType()))
                                                     {
-                                                        ((SelectParam) paramComp.GetParam()).ResultRefC = KlaModInt.GetInstance().GetParamValue(param);
+                                                        ((SelectParam) paramComp.GetParam()).ResultRefC = MelvatecModInt.GetInstance().GetParamValue(param);
                                                     }
                                                     found = true;
                                                 }
@@ -1195,11 +1195,11 @@ public class MainForm : Form, HelpCaller
                                                     {
                                                         if (paramComp.GetParam().RefAParam.ToUpper().Equals(param.Name))
                                                         {
-                                                            paramComp.GetParam().ResultRefA = KlaModInt.GetInstance().GetParamValue(param);
+                                                            paramComp.GetParam().ResultRefA = MelvatecModInt.GetInstance().GetParamValue(param);
 
                                                             if (typeof(SelectParam).Equals(paramComp.GetParam().GetType()))
                                                             {
-                                                                ((SelectParam)paramComp.GetParam()).ResultRefA = KlaModInt.GetInstance().GetParamValue(param);
+                                                                ((SelectParam)paramComp.GetParam()).ResultRefA = MelvatecModInt.GetInstance().GetParamValue(param);
                                                             }
                                                             found = true;
                                                         }
@@ -1227,11 +1227,11 @@ public class MainForm : Form, HelpCaller
                                                     {
                                                         if (paramComp.GetParam().RefBParam.ToUpper().Equals(param.Name))
                                                         {
-                                                            paramComp.GetParam().ResultRefB = KlaModInt.GetInstance().GetParamValue(param);
+                                                            paramComp.GetParam().ResultRefB = MelvatecModInt.GetInstance().GetParamValue(param);
 
                                                             if (typeof(SelectParam).Equals(paramComp.GetParam().GetType()))
                                                             {
-                                                                ((SelectParam)paramComp.GetParam()).ResultRefB = KlaModInt.GetInstance().GetParamValue(param);
+                                                                ((SelectParam)paramComp.GetParam()).ResultRefB = MelvatecModInt.GetInstance().GetParamValue(param);
                                                             }
                                                             found = true;
                                                         }
@@ -1265,9 +1265,9 @@ public class MainForm : Form, HelpCaller
                             gainUpdated = false;
                         }
 
-                        KlaModInt.GetInstance().SendEnabled = true;
+                        MelvatecModInt.GetInstance().SendEnabled = true;
 
-                        KlaModInt.GetInstance().ForceUpdate = false;
+                        MelvatecModInt.GetInstance().ForceUpdate = false;
                     }
                 }
             }
@@ -1309,7 +1309,7 @@ public class MainForm : Form, HelpCaller
 
         Properties.Settings.Default.Save();
 
-		KlaModInt.GetInstance().Exit();
+		MelvatecModInt.GetInstance().Exit();
     }
 
 
@@ -1562,11 +1562,11 @@ public class MainForm : Form, HelpCaller
         // Locale help file
         if (Utils.GetBaseDir().Equals("."))
         {
-            filename = Utils.GetBaseDir() + (langFilePath + Txt.GetCurrentLanguage() + "\\" + KlaModInt.GetInstance().GetModuleDir() + KlaModInt.GetInstance().GetSignatureString() + "_" + helpFile);
+            filename = Utils.GetBaseDir() + (langFilePath + Txt.GetCurrentLanguage() + "\\" + MelvatecModInt.GetInstance().GetModuleDir() + MelvatecModInt.GetInstance().GetSignatureString() + "_" + helpFile);
         }
         else
         {
-            filename = Utils.GetBaseDir() + ("\\ElroRel\\Help\\" + Txt.GetCurrentLanguage() + "\\" + KlaModInt.GetInstance().GetModuleDir() + KlaModInt.GetInstance().GetSignatureString() + "_" + helpFile);
+            filename = Utils.GetBaseDir() + ("\\ElroRel\\Help\\" + Txt.GetCurrentLanguage() + "\\" + MelvatecModInt.GetInstance().GetModuleDir() + MelvatecModInt.GetInstance().GetSignatureString() + "_" + helpFile);
         }
 
         FileInfo file = new FileInfo(filename);
@@ -1584,11 +1584,11 @@ public class MainForm : Form, HelpCaller
         // second search without signature
         if (Utils.GetBaseDir().Equals("."))
         {
-            filename = Utils.GetBaseDir() + (langFilePath + Txt.GetCurrentLanguage() + "\\" + KlaModInt.GetInstance().GetModuleDir() + helpFile);
+            filename = Utils.GetBaseDir() + (langFilePath + Txt.GetCurrentLanguage() + "\\" + MelvatecModInt.GetInstance().GetModuleDir() + helpFile);
         }
         else
         {
-            filename = Utils.GetBaseDir() + ("\\ElroRel\\Help\\" + Txt.GetCurrentLanguage() + "\\" + KlaModInt.GetInstance().GetModuleDir() + helpFile);
+            filename = Utils.GetBaseDir() + ("\\ElroRel\\Help\\" + Txt.GetCurrentLanguage() + "\\" + MelvatecModInt.GetInstance().GetModuleDir() + helpFile);
         }
 
         file = new FileInfo(filename);
@@ -1656,10 +1656,10 @@ public class MainForm : Form, HelpCaller
                 {
                     // On Yes, the module interface is shut down and initialised again from the
                     // base directory.
-                    KlaModInt.GetInstance().Exit();
+                    MelvatecModInt.GetInstance().Exit();
 
                     string dir = Utils.GetBaseDir();
-                    if (!KlaModInt.GetInstance().Init(dir))
+                    if (!MelvatecModInt.GetInstance().Init(dir))
                     {
                         ErrorHandler.ShowError("Tk:ElroRel:ERR_SERIAL");
                     }
@@ -1697,9 +1697,9 @@ public class MainForm : Form, HelpCaller
 		fileDialog.Filter = Txt.GetText("Tk:ElroRel:FILE_FILTER");
         if (fileDialog.ShowDialog() == DialogResult.OK)
         {
-            KlaModInt klamodInt = KlaModInt.GetInstance();
+            MelvatecModInt modInt = MelvatecModInt.GetInstance();
             // Fresh module data is read before the file is applied.
-            klamodInt.ReadModuleData(deviceSelectPanel.GetSelectedDevice());
+            modInt.ReadModuleData(deviceSelectPanel.GetSelectedDevice());
             Data.GetConfig();
 
 			ParamFileReader fileReader = new ParamFileReader();
@@ -1741,8 +1741,8 @@ public class MainForm : Form, HelpCaller
 		fileDialog.Filter = Txt.GetText("Tk:ElroRel:FILE_FILTER");
 		if (fileDialog.ShowDialog() == DialogResult.OK)
 		{
-			KlaModInt klamodInt = KlaModInt.GetInstance();
-			klamodInt.ReadModuleData(deviceSelectPanel.GetSelectedDevice());
+			MelvatecModInt modInt = MelvatecModInt.GetInstance();
+			modInt.ReadModuleData(deviceSelectPanel.GetSelectedDevice());
 			Data.GetConfig();
 
 			ParamFileReader fileReader = new ParamFileReader();
@@ -1779,17 +1779,17 @@ public class MainForm : Form, HelpCaller
 
         char[] unwanted = { ',', '.', ' ', '\0' };
 
-        KlaModInt klamodInt = KlaModInt.GetInstance();
-        klamodInt.ReadModuleData(deviceSelectPanel.GetSelectedDevice());
+        MelvatecModInt modInt = MelvatecModInt.GetInstance();
+        modInt.ReadModuleData(deviceSelectPanel.GetSelectedDevice());
         string signHexStr;
 
-        int signature = klamodInt.GetSignature();
+        int signature = modInt.GetSignature();
         // Eight hex digits with leading zeros: signature 0x1A2B becomes "00001A2B". The default
         // name is then like "BACKUP_<module>_0x00001A2B_SN<serial>.dat".
         signHexStr = signature.ToString("X08");
-        string serial = klamodInt.GetSerialNumber();
+        string serial = modInt.GetSerialNumber();
 
-        string module = klamodInt.GetModuleName();
+        string module = modInt.GetModuleName();
         // Slashes in the module name would act as path separators in the default file name.
         module = module.Replace("/", "_");
         module = module.Replace("\\", "_");
@@ -1860,7 +1860,7 @@ public class MainForm : Form, HelpCaller
                                             // Hex values are written as "0x" plus upper-case hex,
                                             // so 255 becomes "0xFF"; ParamFileReader.AddTag reads
                                             // that form back.
-                                            int number = Int32.Parse(klamodInt.GetParamValue(param));
+                                            int number = Int32.Parse(modInt.GetParamValue(param));
                                             string hexOutput = "0x" + number.ToString("X");
                                             writer.WriteLine(param.Name + "=" + hexOutput);
                                         }
@@ -1868,12 +1868,12 @@ public class MainForm : Form, HelpCaller
                                         {
                                             // Trailing commas, dots, spaces and NULs are trimmed:
                                             // "12." becomes "12", while "12.50" stays as it is.
-                                            writer.WriteLine(param.Name + "=" + klamodInt.GetParamValue(param).TrimEnd(unwanted));
+                                            writer.WriteLine(param.Name + "=" + modInt.GetParamValue(param).TrimEnd(unwanted));
                                         }
                                     }
                                     else
                                     {
-                                        writer.WriteLine(param.Name + "=" + klamodInt.GetParamValue(param));
+                                        writer.WriteLine(param.Name + "=" + modInt.GetParamValue(param));
                                     }
                                 }
                             }
@@ -1890,18 +1890,18 @@ public class MainForm : Form, HelpCaller
                                 {
                                     if (((RangeParam)param).Format == DisplayFormat.FORMAT_HEX)
                                     {
-                                        int number = Int32.Parse(klamodInt.GetParamValue(param));
+                                        int number = Int32.Parse(modInt.GetParamValue(param));
                                         string hexOutput = "0x" + number.ToString("X");
                                         writer.WriteLine(param.Name + "=" + hexOutput);
                                     }
                                     else
                                     {
-                                        writer.WriteLine(param.Name + "=" + klamodInt.GetParamValue(param).TrimEnd(unwanted));
+                                        writer.WriteLine(param.Name + "=" + modInt.GetParamValue(param).TrimEnd(unwanted));
                                     }
                                 }
                                 else
                                 {
-                                    writer.WriteLine(param.Name + "=" + klamodInt.GetParamValue(param));
+                                    writer.WriteLine(param.Name + "=" + modInt.GetParamValue(param));
                                 }
                             }
                         }
@@ -2215,7 +2215,7 @@ public class MainForm : Form, HelpCaller
     {
         /// <summary>
         /// Applies a saved backup file to the connected module. Each section must name a tab page,
-        /// and each tag names a parameter whose value goes to KlaModInt.SendParamValue.
+        /// and each tag names a parameter whose value goes to MelvatecModInt.SendParamValue.
         /// </summary>
         private TabControl tabControl;
         private Config config = Data.GetConfig();
@@ -2321,7 +2321,7 @@ public class MainForm : Form, HelpCaller
                         int value = Convert.ToInt32(tagValue.Substring(2, tagValue.Length - 2), MAX_CHANNEL);
                         if (value >= ((RangeParam)param).Min && value <= ((RangeParam)param).Max)
                         {
-                            KlaModInt.GetInstance().SendParamValue(param, value.ToString());
+                            MelvatecModInt.GetInstance().SendParamValue(param, value.ToString());
                         }
                         else
                         {
@@ -2334,7 +2334,7 @@ public class MainForm : Form, HelpCaller
                         // String-typed range parameters are sent as written, with no range check.
                         if (((RangeParam)param).Type == ParamType.KD_STRING)
                         {
-                            KlaModInt.GetInstance().SendParamValue(param, tagValue);
+                            MelvatecModInt.GetInstance().SendParamValue(param, tagValue);
                             return;
                         }
                         else
@@ -2344,7 +2344,7 @@ public class MainForm : Form, HelpCaller
                             int value = Convert.ToInt32(tagValue);
                             if (value >= ((RangeParam)param).Min && value <= ((RangeParam)param).Max)
                             {
-                                KlaModInt.GetInstance().SendParamValue(param, tagValue);
+                                MelvatecModInt.GetInstance().SendParamValue(param, tagValue);
                             }
                             else
                             {
@@ -2356,7 +2356,7 @@ public class MainForm : Form, HelpCaller
                 }
 
                 // Enum and select parameters are sent unchanged.
-                KlaModInt.GetInstance().SendParamValue(param, tagValue);
+                MelvatecModInt.GetInstance().SendParamValue(param, tagValue);
             }
         }
 

@@ -1,6 +1,3 @@
-global using KlaModInt = ElroRel.MelvatecModInt;
-global using KlaModIntParam = ElroRel.MelvatecModIntParam;
-global using MelvatecSettings = ElroRel.KlaSettings;
 using System;
 using System.Collections.Generic;
 using System.Linq;

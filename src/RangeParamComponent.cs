@@ -213,7 +213,7 @@ namespace ElroRel
                     if (param.Type == ParamType.KD_FLOAT) {
                         var value = 0f;
                         if (Utils.ParseFloat(valueStr, param.Min, param.Max, out value, true)) {
-							KlaModInt.GetInstance().WriteValueFloat(param.Address, param.Type, value);
+							MelvatecModInt.GetInstance().WriteValueFloat(param.Address, param.Type, value);
 							textBox1.BackColor = Color.White;
                             ErrorHandler.ClearError();
                             return true;
@@ -222,7 +222,7 @@ namespace ElroRel
                     else {
                         var value = 0;
 						if (Utils.ParseInt(valueStr, param.Min, param.Max, out value, true)) {
-							KlaModInt.GetInstance().WriteValue(param.Address, param.Type, (uint)value);
+							MelvatecModInt.GetInstance().WriteValue(param.Address, param.Type, (uint)value);
 							textBox1.BackColor = Color.White;
                             ErrorHandler.ClearError();
                             return true;
@@ -234,7 +234,7 @@ namespace ElroRel
                 // A terminating zero is appended before the string is written with the parameter
                 // size.
                 valueStr = valueStr + '\x0';
-                KlaModInt.GetInstance().WriteStringValue(param.Address, param.Type, valueStr, Convert.ToInt32(param.Size));
+                MelvatecModInt.GetInstance().WriteStringValue(param.Address, param.Type, valueStr, Convert.ToInt32(param.Size));
 				textBox1.BackColor = Color.White;
 				ErrorHandler.ClearError();
 				return true;
@@ -318,12 +318,12 @@ namespace ElroRel
 
                 // The enable state above is reapplied on every call, even when the value has not
                 // changed.
-                if (!KlaModInt.GetInstance().DataChanged(param.Address, param.Type, Convert.ToInt32(param.Size))) {
+                if (!MelvatecModInt.GetInstance().DataChanged(param.Address, param.Type, Convert.ToInt32(param.Size))) {
                     return true; // no change ==> nothing to do
                 }
 
                 if (param.Type != ParamType.KD_STRING && param.Type != ParamType.KD_FLOAT) {
-                    if (KlaModInt.GetInstance().ReadValue(param.Address, param.Type, out value)) {
+                    if (MelvatecModInt.GetInstance().ReadValue(param.Address, param.Type, out value)) {
                         if (value != oldIntValue) {
                             // Hex output is zero-padded to the type width of 2, 4 or 8 digits;
                             // e.g. 10 as KD_UINT shows 0x000A.
@@ -395,7 +395,7 @@ namespace ElroRel
                     }
                 }
                 else if (param.Type == ParamType.KD_STRING) {
-                    if (KlaModInt.GetInstance().ReadStringValue(param.Address, param.Type, out stringValue, Convert.ToInt32(param.Size))) {
+                    if (MelvatecModInt.GetInstance().ReadStringValue(param.Address, param.Type, out stringValue, Convert.ToInt32(param.Size))) {
                         // Strings are redrawn only when they differ from the last value shown.
                         if (!stringValue.Equals(oldStringValue)) {
                             textBox1.Text = stringValue;
@@ -413,7 +413,7 @@ namespace ElroRel
                 }
                 else {
                     float floatValue;
-                    if (KlaModInt.GetInstance().ReadValueFloat(param.Address, param.Type, out floatValue)) {
+                    if (MelvatecModInt.GetInstance().ReadValueFloat(param.Address, param.Type, out floatValue)) {
                         if (floatValue != oldFloatValue) {
                             textBox1.Text = Convert.ToString(floatValue);
                             if (textBox1.BackColor != Color.White) {

@@ -168,7 +168,7 @@ namespace ElroRel
                         value = value | param.Selections[i].value;
                     }
                 }
-				KlaModInt.GetInstance().WriteValue(param.Address, param.Type, (uint)value);
+				MelvatecModInt.GetInstance().WriteValue(param.Address, param.Type, (uint)value);
 			}
 
 
@@ -226,7 +226,7 @@ namespace ElroRel
 
 
             // The enable rules above are applied even when nothing changed.
-            if (!KlaModInt.GetInstance().DataChanged(param.Address, param.Type, 0))
+            if (!MelvatecModInt.GetInstance().DataChanged(param.Address, param.Type, 0))
             {
                 return true; // no change ==> nothing to do
             }
@@ -234,7 +234,7 @@ namespace ElroRel
             // Set before any Checked change so that CheckedChanged stays silent; it is cleared
             // whether or not the read succeeds.
             updateActive = true;
-            if (KlaModInt.GetInstance().ReadValue(param.Address, param.Type, out value))
+            if (MelvatecModInt.GetInstance().ReadValue(param.Address, param.Type, out value))
             {
                 if (value != oldIntValue)
                 {

@@ -108,7 +108,7 @@ namespace ElroRel
                     int value = param.Selections[selectedIndex].value;
                     if (value != oldIntValue) // verhindert Senden des Wertes bei Reaktivierung der Combobox
                     {
-						KlaModInt.GetInstance().WriteValue(param.Address, param.Type, (uint)value);
+						MelvatecModInt.GetInstance().WriteValue(param.Address, param.Type, (uint)value);
 						oldIntValue = value;
                     }
                 }
@@ -167,14 +167,14 @@ namespace ElroRel
             #endregion
 
 
-            if (!KlaModInt.GetInstance().DataChanged(param.Address, param.Type, 0))
+            if (!MelvatecModInt.GetInstance().DataChanged(param.Address, param.Type, 0))
             {
                 return true; // no change ==> nothing to do
             }
 
             // Set first so that setting SelectedIndex does not send the value back to the device.
             updateActive = true;
-            if (KlaModInt.GetInstance().ReadValue(param.Address, param.Type, out value))
+            if (MelvatecModInt.GetInstance().ReadValue(param.Address, param.Type, out value))
             {
                 if (value != oldIntValue)
                 {

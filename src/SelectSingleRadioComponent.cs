@@ -162,7 +162,7 @@ namespace ElroRel
                         // no device traffic.
                         if (value != oldIntValue)
                         {
-                            KlaModInt.GetInstance().WriteValue(param.Address, param.Type, (uint)value);
+                            MelvatecModInt.GetInstance().WriteValue(param.Address, param.Type, (uint)value);
                             oldIntValue = value;
                         }
                     }
@@ -213,13 +213,13 @@ namespace ElroRel
 
             // Only the unchanged-data case returns early; the enable state above is refreshed on
             // every call either way.
-            if (!KlaModInt.GetInstance().DataChanged(param.Address, param.Type, 0))
+            if (!MelvatecModInt.GetInstance().DataChanged(param.Address, param.Type, 0))
                 return true;
 
             // Setting Checked below raises CheckedChanged; the flag stops that handler from
             // writing the value just read back to the device.
             updateActive = true;
-            if (KlaModInt.GetInstance().ReadValue(param.Address, param.Type, out value))
+            if (MelvatecModInt.GetInstance().ReadValue(param.Address, param.Type, out value))
             {
                 // 세팅값 바뀌었을때, 라디오 박스 체크.
                 if (value != oldIntValue)

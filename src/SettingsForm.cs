@@ -679,7 +679,7 @@ namespace ElroRel
 
         private void UpdateDetectedDevices()
         {
-            canDevices = KlaModInt.GetInstance().DetectDevices();
+            canDevices = MelvatecModInt.GetInstance().DetectDevices();
 
             canDeviceNameCombo.Items.Clear();
             for (int i = 0; i < canDevices.Count; i++)
@@ -723,12 +723,12 @@ namespace ElroRel
 
                 // Same sequence as on OK: stop, rewrite, start. An Init failure is reported and
                 // the selection stays as it is.
-                KlaModInt.GetInstance().Exit();
+                MelvatecModInt.GetInstance().Exit();
                 WriteNewKlaModIntFile();
 
                 string basedir = Utils.GetBaseDir();
 
-                if (!KlaModInt.GetInstance().Init(basedir))
+                if (!MelvatecModInt.GetInstance().Init(basedir))
                 {
                     ErrorHandler.ShowError("Tk:ElroRel:ERR_SERIAL");
                 }
@@ -943,12 +943,12 @@ namespace ElroRel
                 // Exit runs before the file is rewritten and Init after it, so the module starts
                 // again only once the new file has been written. Init still runs if writing
                 // failed.
-                KlaModInt.GetInstance().Exit();
+                MelvatecModInt.GetInstance().Exit();
                 WriteNewKlaModIntFile();
 
                 basedir = Utils.GetBaseDir();
 
-                if (!KlaModInt.GetInstance().Init(basedir))
+                if (!MelvatecModInt.GetInstance().Init(basedir))
                 {
                     ErrorHandler.ShowError("Tk:ElroRel:ERR_SERIAL");
                 }

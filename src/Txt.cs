@@ -12,7 +12,7 @@ namespace ElroRel
 
         private Txt()
         {
-            currentLanguage = MelvatecSettings.GetInstance().Language;
+            currentLanguage = KlaSettings.GetInstance().Language;
             
             if(Utils.GetBaseDir().CompareTo(".") == 0)
             {

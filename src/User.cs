@@ -32,7 +32,7 @@ namespace ElroRel
             set
             {
                 currentUserLevel = value;
-                MelvatecSettings ksettings = MelvatecSettings.GetInstance();
+                KlaSettings ksettings = KlaSettings.GetInstance();
                 switch(currentUserLevel)
                 {
                     case UserLevel.DEFAULT:
@@ -57,7 +57,7 @@ namespace ElroRel
         {
             currentUserLevel = UserLevel.DEFAULT;
 
-            MelvatecSettings ksettings = MelvatecSettings.GetInstance();
+            KlaSettings ksettings = KlaSettings.GetInstance();
             pwd[0] = ksettings.Operator;
             pwd[1] = ksettings.Operator;
             pwd[2] = ksettings.System;
@@ -120,11 +120,11 @@ namespace ElroRel
                 switch (currentUserLevel)
                 {
                     case UserLevel.OPERATOR:
-                        MelvatecSettings.GetInstance().Operator = pwd[index];
+                        KlaSettings.GetInstance().Operator = pwd[index];
                         break;
 
                     case UserLevel.SYSTEM:
-                        MelvatecSettings.GetInstance().System = pwd[index];
+                        KlaSettings.GetInstance().System = pwd[index];
                         break;
                 }
                 Properties.Settings.Default.Save();
