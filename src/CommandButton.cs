@@ -56,7 +56,7 @@ namespace ElroRel
                     // DayOfWeek counts Sunday as 0, so the device gets 1 for Sunday through 7 for
                     // Saturday.
                     var dateTimeValueDay = (int)time.DayOfWeek + 1;
-                    var dateTimeValueData = time.Day;
+                    var dateTimeValueDate = time.Day;
                     var dateTimeValueMonth = time.Month;
                     // Only the last two digits are kept; 2024 gives 24.
                     var dateTimeValueYear = time.Year % 100;
@@ -89,8 +89,8 @@ namespace ElroRel
                         }
                         else if (parameters[i].Name.Equals("DATE"))
                         {
-                            dateTimeValueData = Convert.ToInt32(dateTimeValueData.ToString(), 16);
-                            MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueData);
+                            dateTimeValueDate = Convert.ToInt32(dateTimeValueDate.ToString(), 16);
+                            MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueDate);
                         }
                         else if (parameters[i].Name.Equals("MONTH"))
                         {
@@ -149,7 +149,7 @@ namespace ElroRel
                         var dateTimeValueMinutes = time.Minute;
                         var dateTimeValueHour = time.Hour;
                         var dateTimeValueDay = (int)time.DayOfWeek + 1;
-                        var dateTimeValueData = time.Day;
+                        var dateTimeValueDate = time.Day;
                         var dateTimeValueMonth = time.Month;
                         var dateTimeValueYear = time.Year % 100;
 
@@ -177,8 +177,8 @@ namespace ElroRel
                             }
                             else if (parameters[i].Name.Equals("DATE"))
                             {
-                                dateTimeValueData = Convert.ToInt32(dateTimeValueData.ToString(), 16);
-                                MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueData);
+                                dateTimeValueDate = Convert.ToInt32(dateTimeValueDate.ToString(), 16);
+                                MelvatecModInt.GetInstance().WriteValue(parameters[i].Address, parameters[i].Type, (uint)dateTimeValueDate);
                             }
                             else if (parameters[i].Name.Equals("MONTH"))
                             {

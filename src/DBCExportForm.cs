@@ -101,13 +101,13 @@ namespace ElroRel
                 // and loads the first entry's mask.
                 compressionOpts.SelectedIndexChanged += optionsCB_Comp_Click;
 
-                ComboBox verinsionOpts = new ComboBox();
-                verinsionOpts.Location = new System.Drawing.Point(10, 50);
-                verinsionOpts.DropDownStyle = ComboBoxStyle.DropDownList;
-                verinsionOpts.SelectedIndexChanged += optionsCB_Ver_Click;
+                ComboBox versionOpts = new ComboBox();
+                versionOpts.Location = new System.Drawing.Point(10, 50);
+                versionOpts.DropDownStyle = ComboBoxStyle.DropDownList;
+                versionOpts.SelectedIndexChanged += optionsCB_Ver_Click;
                 
                 optPanel.Controls.Add(compressionOpts);
-                optPanel.Controls.Add(verinsionOpts);
+                optPanel.Controls.Add(versionOpts);
 
                 // A name like "Mask_A2L_Comp_X" splits into four parts. The second part is not
                 // checked, and parts after the fourth are dropped.
@@ -125,7 +125,7 @@ namespace ElroRel
                         if (keyValues[2].Equals("Ver"))
                         {
                             listOfVersion.Add(new A2LOptions(keyValues[3], maskStruct[i].MaskValue));
-                            verinsionOpts.Items.Add(keyValues[3]);
+                            versionOpts.Items.Add(keyValues[3]);
                         }
                         if (keyValues[2].Equals("Opt"))
                         {
@@ -149,10 +149,10 @@ namespace ElroRel
                 else
                     compressionOpts.SelectedIndex = 0;
 
-                if (verinsionOpts.Items.Count <= 0)
-                    verinsionOpts.Enabled = false;
+                if (versionOpts.Items.Count <= 0)
+                    versionOpts.Enabled = false;
                 else
-                    verinsionOpts.SelectedIndex = 0;
+                    versionOpts.SelectedIndex = 0;
 
                 return;
             }

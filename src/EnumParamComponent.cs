@@ -46,7 +46,7 @@ namespace ElroRel
 
         public override UserLevel GetUserLevel()
         {
-            return param.UserLevel1;
+            return param.UserLevel;
         }
 
         /// <summary>

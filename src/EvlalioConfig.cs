@@ -254,7 +254,7 @@ namespace ElroRel
 
 
         private short address;
-        private UserLevel userLevel1;
+        private UserLevel userLevel;
         private ParamType type; 
         private int group;
         private string help;
@@ -347,9 +347,9 @@ namespace ElroRel
             get { return resultRefCParam; }
             set { resultRefCParam = value; }
         }
-        public UserLevel UserLevel1
+        public UserLevel UserLevel
         {
-            get { return userLevel1; }
+            get { return userLevel; }
         }
         public string Name
         {
@@ -387,7 +387,7 @@ namespace ElroRel
         /// reference fields and the subgroup are always taken from the arguments.
         /// </summary>
         public Param(Param baseParam, string name, string displayName, ParamType type, int paramGroup, 
-            UserLevel userLevel, string help, int col1, int row1, string displayParam, string size,
+            UserLevel userLevel, string help, int col, int row, string displayParam, string size,
              string refAGroup, string refAParam, string refBGroup, string refBParam, string refCGroup, string refCParam, string refCMask, string refCResultMatch, string refCResultNoMatch, int subGroupParam)
         {
             if (baseParam != null)
@@ -397,7 +397,7 @@ namespace ElroRel
                 this.displayName = baseParam.displayName;
                 this.type = baseParam.Type;
                 this.help = baseParam.Help;
-                this.userLevel1 = baseParam.UserLevel1;
+                this.userLevel = baseParam.UserLevel;
                 this.col = baseParam.col;
                 this.row = baseParam.row;
                 this.displayParam = baseParam.displayParam;
@@ -434,15 +434,15 @@ namespace ElroRel
                 }
                 if (userLevel != UserLevel.UNDEF)
                 {
-                    this.userLevel1 = userLevel;
+                    this.userLevel = userLevel;
                 }
-                if (col1 >= 0)
+                if (col >= 0)
                 {
-                    this.col = col1;
+                    this.col = col;
                 }
-                if (row1 >= 0)
+                if (row >= 0)
                 {
-                    this.row = row1;
+                    this.row = row;
                 }
                 if (displayParam != null)
                 {
@@ -460,9 +460,9 @@ namespace ElroRel
                 this.displayName = displayName;
                 this.type = type;
                 this.help = help;
-                this.userLevel1 = userLevel;
-                this.col = col1;
-                this.row = row1;
+                this.userLevel = userLevel;
+                this.col = col;
+                this.row = row;
                 this.displayParam = displayParam;
                 this.size = size;
                 this.refAGroup = refAGroup;
@@ -477,9 +477,9 @@ namespace ElroRel
                 this.subGroupParam = subGroupParam;
             }
             // Both branches end with a defined user level and a group of at least 0.
-            if (this.userLevel1 == UserLevel.UNDEF)
+            if (this.userLevel == UserLevel.UNDEF)
             {
-                this.userLevel1 = UserLevel.DEFAULT;
+                this.userLevel = UserLevel.DEFAULT;
             }
             if (this.group < 0)
             {

@@ -580,7 +580,7 @@ public class MainForm : Form, HelpCaller
         {
             if (param.Group == groupIdx)
             {
-                if (param.UserLevel1 <= user.CurrentUserLevel)
+                if (param.UserLevel <= user.CurrentUserLevel)
                 {
                     ParamComponent paramComp = null;
 
@@ -2315,10 +2315,9 @@ public class MainForm : Form, HelpCaller
                 {
                     if (((RangeParam)param).Format == DisplayFormat.FORMAT_HEX && tagValue.StartsWith("0x"))
                     {
-                        // The radix argument is MAX_CHANNEL, which is 16, so the digits after "0x"
-                        // are read as hexadecimal. "0x1F" gives 31, which is range-checked and
-                        // then sent as the decimal string "31".
-                        int value = Convert.ToInt32(tagValue.Substring(2, tagValue.Length - 2), MAX_CHANNEL);
+                        // The digits after "0x" are read as hexadecimal. "0x1F" gives 31, which is
+                        // range-checked and then sent as the decimal string "31".
+                        int value = Convert.ToInt32(tagValue.Substring(2, tagValue.Length - 2), 16);
                         if (value >= ((RangeParam)param).Min && value <= ((RangeParam)param).Max)
                         {
                             MelvatecModInt.GetInstance().SendParamValue(param, value.ToString());

@@ -90,7 +90,7 @@ namespace ElroRel
 
         public override UserLevel GetUserLevel()
         {
-            return param.UserLevel1;
+            return param.UserLevel;
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace ElroRel
         public override bool UpdateValue()
         {
             int value;
-            string selectInt = null;
+            string selectText = null;
             // When the RefA and RefB references are set, item texts are rebuilt on each update
             // from the current results; e.g. "@RefA@x" with ResultRefA 3 becomes "3:x" before the
             // token lookup.
@@ -130,10 +130,10 @@ namespace ElroRel
             {
                 if (param.RefAGroup != null && param.RefAParam != null && param.RefBGroup != null && param.RefBParam != null)
                 {
-                    selectInt = param.Selections[i].text;
-                    selectInt = selectInt.Replace("@RefA@", param.ResultRefA+":");
-                    selectInt = selectInt.Replace("@RefB@", param.ResultRefB + ":");
-                    comboBox.Items[i] = Txt.GetToken(selectInt);
+                    selectText = param.Selections[i].text;
+                    selectText = selectText.Replace("@RefA@", param.ResultRefA+":");
+                    selectText = selectText.Replace("@RefB@", param.ResultRefB + ":");
+                    comboBox.Items[i] = Txt.GetToken(selectText);
                 }
             }
             #region unterschiedliche Darstellung bei Parametereigenschaften

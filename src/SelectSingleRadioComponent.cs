@@ -144,7 +144,7 @@ namespace ElroRel
 
         public override UserLevel GetUserLevel()
         {
-            return param.UserLevel1;
+            return param.UserLevel;
         }
 
         private void CheckedChanged(object sender, EventArgs e)

@@ -560,9 +560,9 @@ namespace ElroRel
             }
             else if (comboCanDevice.SelectedIndex == 4)
             {
-                bool canNamefFound = false;
+                bool canSerialNumberFound = false;
                 bool canChannelFound = false;
-                int canNameInt = 0;
+                int canSerialNumberInt = 0;
                 int canChannelInt = 0;
 
                 // Selecting device index 4 takes effect at once. If the CAN key holds anything
@@ -577,8 +577,8 @@ namespace ElroRel
                     {
                         // SERIALNUMBER and CHANNEL must be plain integers; any other text makes
                         // int.Parse throw.
-                        canNameInt = int.Parse(Data.GetKlaModIntConfig().KlaModIntParameters[i].ParamValue);
-                        canNamefFound = true;
+                        canSerialNumberInt = int.Parse(Data.GetKlaModIntConfig().KlaModIntParameters[i].ParamValue);
+                        canSerialNumberFound = true;
                     }
                     if (((Data.GetKlaModIntConfig().KlaModIntParameters[i].ParamGroup.ToUpper().Equals("VECTOR")) && (Data.GetKlaModIntConfig().KlaModIntParameters[i].ParamKey.ToUpper().Equals("CHANNEL"))))
                     {
@@ -589,13 +589,13 @@ namespace ElroRel
 
                 UpdateDetectedDevices();
 
-                if (canNamefFound && canChannelFound)
+                if (canSerialNumberFound && canChannelFound)
                 {
                     for (int i = 0; i < canDeviceNameCombo.Items.Count; i++)
                     {
                         // canDevices and the name combo share indexes because
                         // UpdateDetectedDevices adds exactly one item per device, in list order.
-                        if (canDevices[i].SerialNumber == canNameInt)
+                        if (canDevices[i].SerialNumber == canSerialNumberInt)
                         {
                             canDeviceNameCombo.SelectedIndex = i;
 
