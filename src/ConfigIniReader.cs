@@ -484,7 +484,7 @@ namespace ElroRel
 			{
 				// Groups are given 1-based in the range 1 to 32 and stored 0-based. For example
 				// GROUP=3 gives paramGroup 2.
-				paramGroup = Utils.ParseInt(tagValue, 1, 32, filename, lineNr) - 1;
+				paramGroup = Utils.ParseInt(tagValue, 1, Types.MAX_GROUP, filename, lineNr) - 1;
 				// The first group seen, or any change of group, resets relative layout, so +1
 				// counts from the start of the new group.
 				if (oldParamGroup == -1)

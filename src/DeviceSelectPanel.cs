@@ -325,15 +325,15 @@ namespace ElroRel
 			// SortOrder_(n-1); for example column 3 uses oldSortOrder_2.
 			switch(oldSortDecision)
 			{
-				case 1: sortOrder = oldSortOrder_0;break;
-				case 2: sortOrder = oldSortOrder_1;break;
-				case 3: sortOrder = oldSortOrder_2;break;
-				case 4: sortOrder = oldSortOrder_3;break;
-				case 5: sortOrder = oldSortOrder_4;break;
-				case 6: sortOrder = oldSortOrder_5;break;
-				case 7: sortOrder = oldSortOrder_6;break;
-				case 8: sortOrder = oldSortOrder_7;break;
-				case 9: sortOrder = oldSortOrder_8;break;
+				case Types.SORT_INT: sortOrder = oldSortOrder_0;break;
+				case Types.SORT_NAME: sortOrder = oldSortOrder_1;break;
+				case Types.SORT_SIGNATUR: sortOrder = oldSortOrder_2;break;
+				case Types.SORT_SERNU: sortOrder = oldSortOrder_3;break;
+				case Types.SORT_SW: sortOrder = oldSortOrder_4;break;
+				case Types.SORT_HW: sortOrder = oldSortOrder_5;break;
+				case Types.SORT_CANID: sortOrder = oldSortOrder_6;break;
+				case Types.SORT_COMMENT: sortOrder = oldSortOrder_7;break;
+				case Types.SORT_STATUS: sortOrder = oldSortOrder_8;break;
 			}
 			
 			devices = ModInt.ReadDeviceList(oldSortDecision, sortOrder);
@@ -421,47 +421,47 @@ namespace ElroRel
 				bool sortOrder = false;
 				switch(oldSortDecision)
 				{
-					case 1:
+					case Types.SORT_INT:
 						oldSortOrder_0 = !oldSortOrder_0;
 						sortOrder = oldSortOrder_0;
 						KlaSettings.GetInstance().SortOrder_0 = sortOrder;
 						break;
-					case 2:
+					case Types.SORT_NAME:
 						oldSortOrder_1 = !oldSortOrder_1;
 						sortOrder = oldSortOrder_1;
 						KlaSettings.GetInstance().SortOrder_1 = sortOrder;
 						break;
-					case 3:
+					case Types.SORT_SIGNATUR:
 						oldSortOrder_2 = !oldSortOrder_2;
 						sortOrder = oldSortOrder_2;
 						KlaSettings.GetInstance().SortOrder_2 = sortOrder;
 						break;
-					case 4:
+					case Types.SORT_SERNU:
 						oldSortOrder_3 = !oldSortOrder_3;
 						sortOrder = oldSortOrder_3;
 						KlaSettings.GetInstance().SortOrder_3 = sortOrder;
 						break;
-					case 5:
+					case Types.SORT_SW:
 						oldSortOrder_4 = !oldSortOrder_4;
 						sortOrder = oldSortOrder_4;
 						KlaSettings.GetInstance().SortOrder_4 = sortOrder;
 						break;
-					case 6:
+					case Types.SORT_HW:
 						oldSortOrder_5 = !oldSortOrder_5;
 						sortOrder = oldSortOrder_5;
 						KlaSettings.GetInstance().SortOrder_5 = sortOrder;
 						break;
-					case 7:
+					case Types.SORT_CANID:
 						oldSortOrder_6 = !oldSortOrder_6;
 						sortOrder = oldSortOrder_6;
 						KlaSettings.GetInstance().SortOrder_6 = sortOrder;
 						break;
-					case 8:
+					case Types.SORT_COMMENT:
 						oldSortOrder_7 = !oldSortOrder_7;
 						sortOrder = oldSortOrder_7;
 						KlaSettings.GetInstance().SortOrder_7 = sortOrder;
 						break;
-					case 9:
+					case Types.SORT_STATUS:
 						oldSortOrder_8 = !oldSortOrder_8;
 						sortOrder = oldSortOrder_8;
 						KlaSettings.GetInstance().SortOrder_8 = sortOrder;
@@ -521,16 +521,16 @@ namespace ElroRel
 			selectedHandle = GetSelectedDevice();
 			if(selectedIdx >= 0 && selectedIdx < devices.Count)
 			{
-				// DevMode 1 enables Normal mode and Load firmware; DevMode 0 enables only Boot
+				// Boot mode enables Normal mode and Load firmware; Normal mode enables only Boot
 				// mode; any other mode disables all three. Items 0..2 follow the AddRange order:
 				// normal, boot, load. The Export item (3) is never changed here.
-				if(devices[selectedIdx].device.DevMode == 1)
+				if(devices[selectedIdx].device.DevMode == (int)MelvatecModInt.MELVATEC_MOD_DEV_MODE_TYPE.MELVATEC_DEV_MODE_BOOT)
 				{
 					contextMenuStrip1.Items[0].Enabled = true;
 					contextMenuStrip1.Items[1].Enabled = false;
 					contextMenuStrip1.Items[2].Enabled = true;
 				}
-				else if(devices[selectedIdx].device.DevMode == 0)
+				else if(devices[selectedIdx].device.DevMode == (int)MelvatecModInt.MELVATEC_MOD_DEV_MODE_TYPE.MELVATEC_DEV_MODE_NORMAL)
 				{
 					contextMenuStrip1.Items[0].Enabled = false;
 					contextMenuStrip1.Items[1].Enabled = true;
@@ -560,7 +560,7 @@ namespace ElroRel
 		{
 			// A selectedHandle of 0 means nothing is selected, so the device call is skipped and
 			// the error is shown instead.
-			if(selectedHandle != 0 && MelvatecModInt.GetInstance().ExitBootMode(selectedHandle))
+			if(selectedHandle != MelvatecModInt.DEVICE_ID_NONE && MelvatecModInt.GetInstance().ExitBootMode(selectedHandle))
 			{
 				// NoErrorMessage;
 			}
@@ -572,7 +572,7 @@ namespace ElroRel
 
 		void bootModeToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			if(selectedHandle != 0 && MelvatecModInt.GetInstance().InitBootMode(selectedHandle))
+			if(selectedHandle != MelvatecModInt.DEVICE_ID_NONE && MelvatecModInt.GetInstance().InitBootMode(selectedHandle))
 			{
 				// NoErrorMessage;
 			}
@@ -593,7 +593,7 @@ namespace ElroRel
 				if(ofd.ShowDialog() == DialogResult.OK)
 				{
 					string hexFile = ofd.FileName;
-					if(selectedHandle != 0 && MelvatecModInt.GetInstance().LoadFirmware(selectedHandle, hexFile))
+					if(selectedHandle != MelvatecModInt.DEVICE_ID_NONE && MelvatecModInt.GetInstance().LoadFirmware(selectedHandle, hexFile))
 					{
 						// NoErrorMessage;
 					}
@@ -915,7 +915,7 @@ namespace ElroRel
 		{
 			short selectedIdx = GetSelectedIndex();
 			if(selectedIdx < 0)
-				return 0;
+				return MelvatecModInt.DEVICE_ID_NONE;
 			return devices[(int)selectedIdx].handle;
 		}
 		

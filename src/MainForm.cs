@@ -24,8 +24,8 @@ public class MainForm : Form, HelpCaller
 	private const int WIDTH  = 75;
 	private const int HEIGHT = 23;
 	private const int BUTTON_HEIGHT = 38;
-	private const int SIZE_X = (500);
-	private const int SIZE_Y = (600);
+	private const int SIZE_X = 500;
+	private const int SIZE_Y = 600;
 
 	private enum EnumConn{ NONE,DISCONNECTED,CONNECTED };
 	private const int MAX_CHANNEL = 16;
@@ -384,7 +384,7 @@ public class MainForm : Form, HelpCaller
 
         int colCount = 0;
         int x = 0;
-        int y = ((10) - tabPage.VerticalScroll.Value);
+        int y = MARGIN - tabPage.VerticalScroll.Value;
 
         int newW = (tabControl.Width - tabControl.GetTabRect(tabIndex).Width);
         int newH = (tabControl.Height - tabControl.GetTabRect(tabIndex).Height);
@@ -436,8 +436,8 @@ public class MainForm : Form, HelpCaller
                     {
                         x = 0;
                         colCount++;
-                        y = (10) + (comp.GetHeight());
-                        nextY = (10);
+                        y = MARGIN + comp.GetHeight();
+                        nextY = MARGIN;
                     }
                 }
                 else
@@ -446,8 +446,8 @@ public class MainForm : Form, HelpCaller
                     {
                         x = 0;
                         colCount++;
-                        y = (10) + (comp.GetHeight());
-                        nextY = (10);
+                        y = MARGIN + comp.GetHeight();
+                        nextY = MARGIN;
                     }
                 }
                 comp.SetPosition(colCount, nextY);
@@ -716,14 +716,14 @@ public class MainForm : Form, HelpCaller
 		int ypos = 10;
 
 		Button b = new ReturnButton(this);
-		b.SetBounds(xpos, ypos, WIDTH, 38);
+		b.SetBounds(xpos, ypos, WIDTH, BUTTON_HEIGHT);
 		this.buttonPanel.Controls.Add(b);
 		xpos += 85;
 
 		foreach(Command command in config.Commands)
 		{
 			Button but = new CommandButton(this,command);
-			but.SetBounds(xpos,ypos,WIDTH,38);
+			but.SetBounds(xpos,ypos,WIDTH,BUTTON_HEIGHT);
 			but.Name = command.Name;
 			but.Text = Txt.GetToken(command.Name);
 			but.TabIndex = 0;
@@ -1296,15 +1296,15 @@ public class MainForm : Form, HelpCaller
             data.FrameLoc = this.Location;
         }
 
-        // 2 matches FormWindowState.Maximized and 0 Normal. A minimized window is stored as
-        // Normal, so the constructor never restores a minimized window.
+        // A minimized window is stored as Normal, so the constructor never restores a minimized
+        // window.
         if (this.WindowState == FormWindowState.Maximized)
         {
-            data.FrameState = 2;
+            data.FrameState = (int)FormWindowState.Maximized;
         }
         else
         {
-            data.FrameState = 0;
+            data.FrameState = (int)FormWindowState.Normal;
         }
 
         Properties.Settings.Default.Save();

@@ -39,7 +39,7 @@ namespace ElroRel
 
         // the selected device handle
         // only one device can be selected at the time
-        int hSelectedDev = 0;
+        int hSelectedDev = DEVICE_ID_NONE;
 
         bool sendEnabled = false;
 
@@ -202,7 +202,7 @@ namespace ElroRel
         private MelvatecModInt()
         {
             forceUpdate = false;
-            hSelectedDev = 0;
+            hSelectedDev = DEVICE_ID_NONE;
             deviceInfo = new DEV_INFO_TYPE();
             // Starting size of the buffer shared by reads and writes. Reads and WriteValue only
             // ever grow it, while the float and string paths replace it.
@@ -315,7 +315,7 @@ namespace ElroRel
                     case RET_OK:
                         break;
                     case RET_INVALID_HANDLE:
-                        hSelectedDev = 0;
+                        hSelectedDev = DEVICE_ID_NONE;
                         ErrorHandler.ShowError("Tk:ElroRel:ERR_WRITE");
                         break;
                     case RET_ERROR:
@@ -344,7 +344,7 @@ namespace ElroRel
                     case RET_OK:
                         break;
                     case RET_INVALID_HANDLE:
-                        hSelectedDev = 0;
+                        hSelectedDev = DEVICE_ID_NONE;
                         ErrorHandler.ShowError("Tk:ElroRel:ERR_WRITE");
                         break;
                     case RET_ERROR:
@@ -390,7 +390,7 @@ namespace ElroRel
                     case RET_OK:
                         break;
                     case RET_INVALID_HANDLE:
-                        hSelectedDev = 0;
+                        hSelectedDev = DEVICE_ID_NONE;
                         ErrorHandler.ShowError("Tk:ElroRel:ERR_WRITE");
                         break;
                     case RET_ERROR:
@@ -425,7 +425,7 @@ namespace ElroRel
                         // Clearing the handle makes IsConnected report false until a device is
                         // selected again. Every device call in this class follows the same
                         // pattern.
-                        hSelectedDev = 0;
+                        hSelectedDev = DEVICE_ID_NONE;
                         return null;
                     case RET_OK:
                     // Any code other than RET_ERROR and RET_INVALID_HANDLE goes on to read the
@@ -449,7 +449,7 @@ namespace ElroRel
                             case RET_ERROR:
                                 return null;
                             case RET_INVALID_HANDLE:
-                                hSelectedDev = 0;
+                                hSelectedDev = DEVICE_ID_NONE;
                                 return null;
                         }
                         break;
@@ -489,7 +489,7 @@ namespace ElroRel
                 case RET_ERROR:
                     return false;
                 case RET_INVALID_HANDLE:
-                    hSelectedDev = 0;
+                    hSelectedDev = DEVICE_ID_NONE;
                     return false;
             }
             return false;
@@ -517,7 +517,7 @@ namespace ElroRel
                         ret = false;
                         break;
                     case RET_INVALID_HANDLE:
-                        hSelectedDev = 0;
+                        hSelectedDev = DEVICE_ID_NONE;
                         ret = false;
                         break;
                     default:
@@ -568,7 +568,7 @@ namespace ElroRel
                         ret = false;
                         break;
                     case RET_INVALID_HANDLE:
-                        hSelectedDev = 0;
+                        hSelectedDev = DEVICE_ID_NONE;
                         ret = false;
                         break;
                     default:
@@ -618,7 +618,7 @@ namespace ElroRel
                         ret = false;
                         break;
                     case RET_INVALID_HANDLE:
-                        hSelectedDev = 0;
+                        hSelectedDev = DEVICE_ID_NONE;
                         ret = false;
                         break;
                     default:
@@ -771,7 +771,7 @@ namespace ElroRel
                     case RET_ERROR:
                         return false;
                     case RET_INVALID_HANDLE:
-                        hSelectedDev = 0;
+                        hSelectedDev = DEVICE_ID_NONE;
                         return false;
                 }
             }
@@ -850,7 +850,7 @@ namespace ElroRel
             {
                 switch (sortColumn)
                 {
-                    case 1: // Interface Type
+                    case Types.SORT_INT: // Interface Type
                         if (sortOrder)
                         {
                             // The interface name is fetched from the library again for each
@@ -863,7 +863,7 @@ namespace ElroRel
                             devices.Sort((x, y) => GetIntTypeName(y.handle).CompareTo(GetIntTypeName(x.handle)));
                         }
                         break;
-                    case 2: // Name
+                    case Types.SORT_NAME: // Name
                         if (sortOrder)
                         {
                             devices.Sort((x, y) => x.device.GetName().CompareTo(y.device.GetName()));
@@ -873,7 +873,7 @@ namespace ElroRel
                             devices.Sort((x, y) => y.device.GetName().CompareTo(x.device.GetName()));
                         }
                         break;
-                    case 3: // Signature
+                    case Types.SORT_SIGNATUR: // Signature
                         if (sortOrder)
                         {
                             devices.Sort((x, y) => x.device.Signatur.CompareTo(y.device.Signatur));
@@ -883,7 +883,7 @@ namespace ElroRel
                             devices.Sort((x, y) => y.device.Signatur.CompareTo(x.device.Signatur));
                         }
                         break;
-                    case 4: // Serial Number
+                    case Types.SORT_SERNU: // Serial Number
                         if (sortOrder)
                         {
                             devices.Sort((x, y) => x.device.serNu.CompareTo(y.device.serNu));
@@ -893,7 +893,7 @@ namespace ElroRel
                             devices.Sort((x, y) => y.device.serNu.CompareTo(x.device.serNu));
                         }
                         break;
-                    case 5: // SW Version
+                    case Types.SORT_SW: // SW Version
                         if (sortOrder)
                         {
                             devices.Sort((x, y) => x.device.SwVer.CompareTo(y.device.SwVer));
@@ -903,7 +903,7 @@ namespace ElroRel
                             devices.Sort((x, y) => y.device.SwVer.CompareTo(x.device.SwVer));
                         }
                         break;
-                    case 6: // HW Version
+                    case Types.SORT_HW: // HW Version
                         if (sortOrder)
                         {
                             devices.Sort((x, y) => x.device.HwVer.CompareTo(y.device.HwVer));
@@ -913,7 +913,7 @@ namespace ElroRel
                             devices.Sort((x, y) => y.device.HwVer.CompareTo(x.device.HwVer));
                         }
                         break;
-                    case 7: // CAN ID
+                    case Types.SORT_CANID: // CAN ID
                         if (sortOrder)
                         {
                             devices.Sort((x, y) => x.device.canId.CompareTo(y.device.canId));
@@ -923,7 +923,7 @@ namespace ElroRel
                             devices.Sort((x, y) => y.device.canId.CompareTo(x.device.canId));
                         }
                         break;
-                    case 8: // Comment
+                    case Types.SORT_COMMENT: // Comment
                         if (sortOrder)
                         {
                             devices.Sort((x, y) => x.device.GetComment().CompareTo(y.device.GetComment()));
@@ -933,7 +933,7 @@ namespace ElroRel
                             devices.Sort((x, y) => y.device.GetComment().CompareTo(x.device.GetComment()));
                         }
                         break;
-                    case 9: // Module Mode
+                    case Types.SORT_STATUS: // Module Mode
                         if (sortOrder)
                         {
                             // Sorts by the mode text, not by its numeric code, so "Boot" comes

@@ -40,16 +40,16 @@ namespace ElroRel
 
             // In the long-string layout the text box is added to the group box further down, not
             // to this panel.
-            if (param.Type == ParamType.KD_STRING && charSize > 12)
+            if (param.Type == ParamType.KD_STRING && charSize > CHAR_SIZE)
             {
-                height = 37 + 10;
+                height = SEL_HEIGHT + MARGIN;
                 Size = new Size(GetWidth(), height);
             }
             else
             {
                 this.Controls.Add(textBox1);
                 this.Controls.Add(label1);
-                height = 37;
+                height = SEL_HEIGHT;
                 Size = new Size(GetWidth(), height); // 30 + 7 hinzugefügt 
             }
             Location = new System.Drawing.Point(3, 3);
@@ -68,7 +68,7 @@ namespace ElroRel
             
             // textbox1
             oldValue = "";
-            if (param.Type == ParamType.KD_STRING && charSize > 12)
+            if (param.Type == ParamType.KD_STRING && charSize > CHAR_SIZE)
             {
                 //Text-Parameter mit größerem Bereich
                 textBox1.Location = new Point(10, 15);
@@ -100,7 +100,7 @@ namespace ElroRel
             textBox1.KeyDown += OnKeyDown;
             textBox1.HelpRequested += paramComp_HelpRequested;
 
-            if (param.Type == ParamType.KD_STRING && charSize > 12)
+            if (param.Type == ParamType.KD_STRING && charSize > CHAR_SIZE)
             {
                 groupBox = new GroupBox();
                 groupBox.Text = Txt.GetToken(param.DisplayName);
@@ -119,7 +119,7 @@ namespace ElroRel
             else
             {
                 // set display with paramgroups
-                if (paramGroup.Display == "ViewOnly")
+                if (paramGroup.Display == Types.VIEW_ONLY)
                 {
                     textBox1.Enabled = false;
                 }
@@ -128,11 +128,11 @@ namespace ElroRel
                     textBox1.Enabled = true;
                 }
                 // set display with param 
-                if (param.DisplayParam == "ViewAndModify")
+                if (param.DisplayParam == Types.VIEW_AND_MODIFY)
                 {
                     textBox1.Enabled = true;
                 }
-                if (param.DisplayParam == "ViewOnly")
+                if (param.DisplayParam == Types.VIEW_ONLY)
                 {
                     textBox1.Enabled = false;
                 }
@@ -295,7 +295,7 @@ namespace ElroRel
                     var refCResult = Convert.ToInt32(param.ResultRefC);
                     if ((refCMask & refCResult) != 0)
                     {
-                        if (param.RefCResultMatch == "ViewOnly")
+                        if (param.RefCResultMatch == Types.VIEW_ONLY)
                         {
                             textBox1.Enabled = false;
                         }
@@ -304,7 +304,7 @@ namespace ElroRel
                             textBox1.Enabled = !Data.GetInstance().ToolUser.isDefaultUser();
                         }
                     }
-                    else if (param.RefCResultNoMatch == "ViewOnly")
+                    else if (param.RefCResultNoMatch == Types.VIEW_ONLY)
                     {
                         textBox1.Enabled = false;
                     }

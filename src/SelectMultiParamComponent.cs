@@ -109,7 +109,7 @@ namespace ElroRel
                 else
                 {
                     // set display with paramgroups
-                    if (paramGroup.Display == "ViewOnly")
+                    if (paramGroup.Display == Types.VIEW_ONLY)
                     {
                         checkBoxes[i].Enabled = false;
                     }
@@ -119,11 +119,11 @@ namespace ElroRel
                     }
 
                     // set display with param 
-                    if (param.DisplayParam == "ViewAndModify")
+                    if (param.DisplayParam == Types.VIEW_AND_MODIFY)
                     {
                         checkBoxes[i].Enabled = true;
                     }
-                    if (param.DisplayParam == "ViewOnly")
+                    if (param.DisplayParam == Types.VIEW_ONLY)
                     {
                         checkBoxes[i].Enabled = false;
                     }
@@ -191,7 +191,7 @@ namespace ElroRel
                 var refCResult = Convert.ToInt32(param.ResultRefC);
                 if ((refCMask & refCResult) != 0)
                 {
-                    if (param.RefCResultMatch == "ViewOnly")
+                    if (param.RefCResultMatch == Types.VIEW_ONLY)
                     {
                         for (int i = 0; i < param.Selections.Count; i++)
                         {
@@ -206,7 +206,7 @@ namespace ElroRel
                         }
                     }
                 }
-                else if (param.RefCResultNoMatch == "ViewOnly")
+                else if (param.RefCResultNoMatch == Types.VIEW_ONLY)
                 {
                     for (int i = 0; i < param.Selections.Count; i++)
                     {

@@ -27,7 +27,7 @@ namespace ElroRel
             // sits in a titled group box on a 60-pixel panel.
             if (param.DisplayName == "")
             {
-                height = 37;
+                height = height_no_title;
                 Size = new Size(GetWidth(), height);
                 MouseMove += paramComp_MouseMove;
                 comboBox = new ComboBox();
@@ -66,7 +66,7 @@ namespace ElroRel
                 else
                 {
                     // set display with paramgroups
-                    if (paramGroup.Display == "ViewOnly")
+                    if (paramGroup.Display == Types.VIEW_ONLY)
                     {
                         comboBox.Enabled = false;
                     }
@@ -76,11 +76,11 @@ namespace ElroRel
                     }
 
                     // set display with param 
-                    if (param.DisplayParam == "ViewAndModify")
+                    if (param.DisplayParam == Types.VIEW_AND_MODIFY)
                     {
                         comboBox.Enabled = true;
                     }
-                    if (param.DisplayParam == "ViewOnly")
+                    if (param.DisplayParam == Types.VIEW_ONLY)
                     {
                         comboBox.Enabled = false;
                     }
@@ -146,7 +146,7 @@ namespace ElroRel
                 var refCResult = Convert.ToInt32(param.ResultRefC);
                 if ((refCMask & refCResult) != 0)
                 {
-                    if (param.RefCResultMatch == "ViewOnly")
+                    if (param.RefCResultMatch == Types.VIEW_ONLY)
                     {
                         comboBox.Enabled = false;
                     }
@@ -155,7 +155,7 @@ namespace ElroRel
                         comboBox.Enabled = !Data.GetInstance().ToolUser.isDefaultUser();
                     }
                 }
-                else if (param.RefCResultNoMatch == "ViewOnly")
+                else if (param.RefCResultNoMatch == Types.VIEW_ONLY)
                 {
                     comboBox.Enabled = false;
                 }

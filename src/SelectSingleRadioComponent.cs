@@ -109,18 +109,18 @@ namespace ElroRel
                     radioButtons[i].Enabled = false;
                 else
                 {
-                    if (paramGroup.Display == "ViewOnly")
+                    if (paramGroup.Display == Types.VIEW_ONLY)
                         radioButtons[i].Enabled = false;
                     else
                         radioButtons[i].Enabled = true;
 
                     // Parameter display mode is applied after the group mode, so it overrides it:
                     // ViewAndModify enables even inside a ViewOnly group.
-                    if(param.DisplayParam == "ViewAndModify")
+                    if(param.DisplayParam == Types.VIEW_AND_MODIFY)
                         radioButtons[i].Enabled = true;
 
 
-                    if (param.DisplayParam == "ViewOnly")       // view only일때 수정만 불가능하다.
+                    if (param.DisplayParam == Types.VIEW_ONLY)       // view only일때 수정만 불가능하다.
                         radioButtons[i].Enabled = false;   
                 }
 
@@ -184,7 +184,7 @@ namespace ElroRel
                 // no-match rule decides whether options are editable.
                 if ((mask & resultValue) != 0)   // 할당한 refc만큼 refc모드인지 체크
                 {
-                    if (param.RefCResultMatch == "ViewOnly")
+                    if (param.RefCResultMatch == Types.VIEW_ONLY)
                     {
                         for (int i = 0; i < param.Selections.Count; i++)
                             radioButtons[i].Enabled = false;
@@ -197,7 +197,7 @@ namespace ElroRel
                 }
                 else
                 {
-                    if (param.RefCResultNoMatch == "ViewOnly")
+                    if (param.RefCResultNoMatch == Types.VIEW_ONLY)
                     {
                         for (int i = 0; i < param.Selections.Count; i++)
                             radioButtons[i].Enabled = false;
