@@ -37,8 +37,7 @@ namespace ElroRel
             // into the device parameters and sends 64 before the command itself.
             if (command.Protect != null && command.Value == 51974)
             {
-                var message = "";
-                message = Txt.GetToken(command.Protect) + " ";
+                var message = Txt.GetToken(command.Protect) + " ";
                 // The date in the warning follows the UI language: day-first for German,
                 // month-first otherwise.
                 if (Txt.GetCurrentLanguage().Equals("GER"))
@@ -109,7 +108,7 @@ namespace ElroRel
                     // error.
                     if (MelvatecModInt.GetInstance().SendCommand(64u))
                     {
-                        if (MelvatecModInt.GetInstance().SendCommand((uint)command.Value))
+                        if (MelvatecModInt.GetInstance().SendCommand(command.Value))
                             ErrorHandler.ShowError("CMD_EXEC", Txt.GetToken(command.Name));
                         else
                             ErrorHandler.ShowError("ERR_CMD", Txt.GetToken(command.Name));
@@ -194,7 +193,7 @@ namespace ElroRel
                         }
                         // 16 is sent only if command 64 succeeded; the success message needs both
                         // sends to succeed.
-                        if (MelvatecModInt.GetInstance().SendCommand((uint)command.Value))
+                        if (MelvatecModInt.GetInstance().SendCommand(command.Value))
                             if (MelvatecModInt.GetInstance().SendCommand(16u))
                                 ErrorHandler.ShowError("CMD_EXEC", Txt.GetToken(command.Name));
                             else
@@ -229,7 +228,7 @@ namespace ElroRel
                     return;
                 }
 
-            if (MelvatecModInt.GetInstance().SendCommand((uint)command.Value))
+            if (MelvatecModInt.GetInstance().SendCommand(command.Value))
                 ErrorHandler.ShowError("CMD_EXEC", Txt.GetToken(command.Name));
             else
                 ErrorHandler.ShowError("ERR_CMD", Txt.GetToken(command.Name));

@@ -48,7 +48,7 @@ namespace ElroRel
             List<string> masksL = KlaSettings.GetInstance().GetMultipleMasks("Mask_");
             for (int i = 0; i < masksL.Count; i++)
             {
-                string[] keyValues = masksL[i].ToString().Split('=');
+                string[] keyValues = masksL[i].Split('=');
                 tempMask = new Mask();
                 tempMask.MaskName = keyValues[0].Trim();
                 tempMask.MaskValue = keyValues[1].Trim();
@@ -59,7 +59,7 @@ namespace ElroRel
             masksL = KlaSettings.GetInstance().GetMultipleMasks("Mask_"+exportType);
             if(masksL.Count>=1)
             {
-                string[] keyValues = masksL[0].ToString().Split('=');
+                string[] keyValues = masksL[0].Split('=');
                 typeMask = Convert.ToUInt32(keyValues[1].Trim(), 16);
             }
 
@@ -130,7 +130,7 @@ namespace ElroRel
                         if (keyValues[2].Equals("Opt"))
                         {
                             CheckBox cb = new CheckBox();
-                            cb.Tag = maskStruct[i].MaskValue; ;
+                            cb.Tag = maskStruct[i].MaskValue;
                             cb.Text = keyValues[3];
                             cb.AutoSize = true;
                             // Starts at row 2 (y=100) so the checkboxes sit below the two combo
@@ -241,7 +241,7 @@ namespace ElroRel
                         else
                         {
                             CheckBox cb = new CheckBox();
-                            cb.Tag = maskStruct[i].MaskValue; ;
+                            cb.Tag = maskStruct[i].MaskValue;
                             cb.Text = keyValues[2];
                             cb.AutoSize = true;
                             cb.Location = new System.Drawing.Point(10, ctop * 20);

@@ -102,8 +102,6 @@ namespace ElroRel
 			contextMenuStrip1.Items[1].Text = Txt.GetText("Tk:ElroRel:MODSEL_BOOT");
 			contextMenuStrip1.Items[2].Text = Txt.GetText("Tk:ElroRel:MODSEL_LOAD");
 			
-			string baseDir = Utils.GetBaseDir();
-			
 			updateList = false;
 			
 			// The list is filled once before the timer starts, so the panel is not empty for the
@@ -351,8 +349,7 @@ namespace ElroRel
 				MelvatecModInt.DEV_INFO_TYPE dev = devices[i].device;
 
 				string modStr = ModInt.GetModeString(dev.DevMode);
-				string ipAdrStr = "";
-				ipAdrStr = dev.GetComment();
+								string ipAdrStr = dev.GetComment();
 				int counter = i+1;
 				string[] strAr = new string[10]
 				{
@@ -481,8 +478,7 @@ namespace ElroRel
 						MelvatecModInt.DEV_INFO_TYPE dev = devices[i].device;
 		
 						string modStr = ModInt.GetModeString(dev.DevMode);
-						string ipAdrStr = "";
-						ipAdrStr = dev.GetComment();
+												string ipAdrStr = dev.GetComment();
 						count = i+1;
 						ListViewItem lvItem = new ListViewItem(new string[]
 						{
@@ -690,8 +686,8 @@ namespace ElroRel
 		{
 			prog_Form = new Form();
 			prog_Form.Text = exportType + " file progress";
-            prog_Form.FormBorderStyle = FormBorderStyle.FixedDialog
-            ; prog_Form.MaximizeBox = false;
+            prog_Form.FormBorderStyle = FormBorderStyle.FixedDialog;
+            prog_Form.MaximizeBox = false;
             prog_Form.MinimizeBox = false;
             prog_Form.StartPosition = FormStartPosition.CenterScreen;
             prog_Form.Size = new Size(285, 200); //Width, Height
@@ -916,7 +912,7 @@ namespace ElroRel
 			short selectedIdx = GetSelectedIndex();
 			if(selectedIdx < 0)
 				return MelvatecModInt.DEVICE_ID_NONE;
-			return devices[(int)selectedIdx].handle;
+			return devices[selectedIdx].handle;
 		}
 		
 		/// <summary>

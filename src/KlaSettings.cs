@@ -57,7 +57,7 @@ namespace ElroRel
             {
                 int width = iniFile.ReadInt("Settings", "FrameWidth", 600);
                 int height = iniFile.ReadInt("Settings", "FrameHeight", 400);
-                return new Size(width, height); ;
+                return new Size(width, height);
             }
             set
             {

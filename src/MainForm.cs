@@ -160,16 +160,14 @@ public class MainForm : Form, HelpCaller
 		ConfigIniReader configFileReader = new ConfigIniReader();
 		// Both config files are read before the module interface is initialised and the tabs are
 		// built from Data.GetConfig().
-		configFileReader.ReadFile("Common.dat", (Config)null, Data.GetBaseConfig());
+		configFileReader.ReadFile("Common.dat", null, Data.GetBaseConfig());
 		configFileReader.ReadKlaModIntFile("KlaModInt.dat", null, Data.GetKlaModIntConfig());
 
 		SetConnectedText(EnumConn.NONE);
 
 		user = Data.GetInstance().ToolUser;
 
-		string dir = ".";
-
-        dir = Utils.GetBaseDir();
+        string dir = Utils.GetBaseDir();
 
         if (!MelvatecModInt.GetInstance().Init(dir))
         {
@@ -1048,8 +1046,7 @@ public class MainForm : Form, HelpCaller
                         return;
                     }
 
-                    String teleText = "";
-                    teleText = MelvatecModInt.GetInstance().ReadMeasurement(this.currentChannel);
+                    String teleText = MelvatecModInt.GetInstance().ReadMeasurement(this.currentChannel);
                     if ((teleText != null) && (channelText != null))
                     {
                         if (teleText.Length > 0)
@@ -1367,17 +1364,14 @@ public class MainForm : Form, HelpCaller
             // the sub TabControl and are not reached here.
             if (c1.GetType().IsSubclassOf(typeof(ParamComponent)))
             {
-                if(c1.GetType().IsSubclassOf(typeof(ParamComponent)))
+                var c = (ParamComponent)c1;
+                if (c.GetUserLevel() <= user.CurrentUserLevel)
                 {
-                    var c = (ParamComponent)c1;
-                    if (c.GetUserLevel() <= user.CurrentUserLevel)
-                    {
-                        c.Visible = true;
-                    }
-                    else
-                    {
-                        c.Visible = false;
-                    }
+                    c.Visible = true;
+                }
+                else
+                {
+                    c.Visible = false;
                 }
             }
         }
@@ -1438,7 +1432,6 @@ public class MainForm : Form, HelpCaller
 		// to make space for the bitmap on the GUI
         Panel pic_panel = new Panel();
 
-		ComponentResourceManager resources = new ComponentResourceManager(typeof(About));
         pictureBox1 = new PictureBox();
 		if (Utils.GetBaseDir().CompareTo(".") == 0)
 		{
@@ -1569,13 +1562,10 @@ public class MainForm : Form, HelpCaller
             filename = Utils.GetBaseDir() + ("\\ElroRel\\Help\\" + Txt.GetCurrentLanguage() + "\\" + MelvatecModInt.GetInstance().GetModuleDir() + MelvatecModInt.GetInstance().GetSignatureString() + "_" + helpFile);
         }
 
-        FileInfo file = new FileInfo(filename);
-
         if (File.Exists(filename))
         {
             StreamReader sr = File.OpenText(filename);
-            string text = "";
-            text += sr.ReadToEnd();
+            string text = sr.ReadToEnd();
             sr.Close();
             richTextBox1.Text = text;
             return;
@@ -1591,13 +1581,10 @@ public class MainForm : Form, HelpCaller
             filename = Utils.GetBaseDir() + ("\\ElroRel\\Help\\" + Txt.GetCurrentLanguage() + "\\" + MelvatecModInt.GetInstance().GetModuleDir() + helpFile);
         }
 
-        file = new FileInfo(filename);
-
         if (File.Exists(filename))
         {
             StreamReader sr = File.OpenText(filename);
-            string text = "";
-            text += sr.ReadToEnd();
+            string text = sr.ReadToEnd();
             sr.Close();
             richTextBox1.Text = text;
             return;
@@ -1616,8 +1603,7 @@ public class MainForm : Form, HelpCaller
         if (File.Exists(filename))
         {
             StreamReader sr = File.OpenText(filename);
-            string text = "";
-            text += sr.ReadToEnd();
+            string text = sr.ReadToEnd();
             sr.Close();
             richTextBox1.Text = text;
             return;
@@ -2246,7 +2232,7 @@ public class MainForm : Form, HelpCaller
             // throws with the ERR_LOAD text.
             for (int tabIndex = 0; tabIndex < tabControl.TabCount; tabIndex++)
             {
-                TabPage tabPage = (TabPage)tabControl.TabPages[tabIndex];
+                TabPage tabPage = tabControl.TabPages[tabIndex];
                 if (section == tabPage.Name)
                 {
                     found = true;
@@ -2259,7 +2245,7 @@ public class MainForm : Form, HelpCaller
                 section = "Tk:" + section;
                 for (int tabIndex = 0; tabIndex < tabControl.TabCount; tabIndex++)
                 {
-                    TabPage tabPage = (TabPage)tabControl.TabPages[tabIndex];
+                    TabPage tabPage = tabControl.TabPages[tabIndex];
                     if (section == tabPage.Name)
                     {
                         found = true;
@@ -2331,7 +2317,7 @@ public class MainForm : Form, HelpCaller
                     else
                     {
                         // String-typed range parameters are sent as written, with no range check.
-                        if (((RangeParam)param).Type == ParamType.KD_STRING)
+                        if (param.Type == ParamType.KD_STRING)
                         {
                             MelvatecModInt.GetInstance().SendParamValue(param, tagValue);
                             return;

@@ -310,7 +310,7 @@ namespace ElroRel
 
             try
             {
-                switch (MelvatecMod_WriteData(hSelectedDev, (short)address, len, data))
+                switch (MelvatecMod_WriteData(hSelectedDev, address, len, data))
                 {
                     case RET_OK:
                         break;
@@ -443,8 +443,7 @@ namespace ElroRel
                                 string desc = Encoding.ASCII.GetString(dstDesc).Substring(0, dstLen);
                                 string meas = Encoding.ASCII.GetString(dst);
                                 meas = meas.Substring(0, len);
-                                string s = desc + meas;
-                                return s;
+                                return desc + meas;
 
                             case RET_ERROR:
                                 return null;
@@ -997,7 +996,7 @@ namespace ElroRel
 
             try
             {
-                switch (MelvatecMod_GetDevStatusStr(hDev, (short)0, dst, ref dstLen, maxLen))
+                switch (MelvatecMod_GetDevStatusStr(hDev, 0, dst, ref dstLen, maxLen))
                 {
                     case RET_OK:
                         // On RET_OK, dstLen holds the byte count the library wrote. Every other

@@ -359,7 +359,7 @@ namespace ElroRel
                                         textBox1.Text = string.Format("{0}", int16Val);
                                         break;
                                     case ParamType.KD_LONG:
-                                        Int32 int32Val = (Int32)value;
+                                        Int32 int32Val = value;
                                         textBox1.Text = string.Format("{0}", int32Val);
                                         break;
                                     case ParamType.KD_ULONG:

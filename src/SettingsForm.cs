@@ -440,7 +440,7 @@ namespace ElroRel
             // Raising the level needs the password dialog. Lowering or keeping it applies at once,
             // and Cancel does not undo it. Combo indexes are cast to UserLevel, so the item order
             // must follow that enum.
-            if ((int)newLevel > (int)user.CurrentUserLevel)
+            if (newLevel > user.CurrentUserLevel)
             {
                 FormPassword passwordForm = new FormPassword(newLevel);
                 // After the dialog the combo is set from CurrentUserLevel as it stands then. That
@@ -913,8 +913,6 @@ namespace ElroRel
 
         private void butOK_Click(object sender, EventArgs e)
         {
-            string basedir = "";
-
             if (!ethernet0Combo.SelectedItem.ToString().ToUpper().Equals("DISABLED") && !ethernet0Combo.SelectedItem.ToString().ToUpper().Equals("DEAKTIVIERT"))
             {
                 // An empty field passes IsValidIP, so an active connection may leave either field
@@ -946,7 +944,7 @@ namespace ElroRel
                 MelvatecModInt.GetInstance().Exit();
                 WriteNewKlaModIntFile();
 
-                basedir = Utils.GetBaseDir();
+                string basedir = Utils.GetBaseDir();
 
                 if (!MelvatecModInt.GetInstance().Init(basedir))
                 {
