@@ -260,20 +260,20 @@ namespace ElroRel
             set { iniFile.WriteValue("Settings", "DBCFolder", value); }
         }
         /// <summary>
-        /// The argument is used as the key name in the Settings section, not as a value. An empty
-        /// string comes back when the key is absent.
+        /// Reads the key of that name in the Settings section. An empty string comes back when the
+        /// key is absent.
         /// </summary>
-        public string GetExportDBCType(string value)
+        public string GetExportDBCType(string key)
         {
-            return iniFile.ReadString("Settings", value, "");
+            return iniFile.ReadString("Settings", key, "");
         }
         /// <summary>
         /// The argument is passed to ReadMultipleLines as is; what it selects is decided by
         /// IniFile.
         /// </summary>
-        public List<string> GetMultipleMasks(string value)
+        public List<string> GetMultipleMasks(string contains)
         {   
-            return iniFile.ReadMultipleLines(value);
+            return iniFile.ReadMultipleLines(contains);
         }
     }
     

@@ -2208,11 +2208,11 @@ public class MainForm : Form, HelpCaller
 
         private string tabName;
 
-        public virtual void ReadFile(TabControl tabControl, String filename, bool flag)
+        public virtual void ReadFile(TabControl tabControl, String filename, bool withCalib)
         {
             this.tabControl = tabControl;
 
-            if (flag == true)
+            if (withCalib == true)
             {
                 base.ReadFile(filename);
             }
