@@ -1064,7 +1064,7 @@ namespace ElroRel
 
             // The marshaller allocates DevArr when the call returns, and DevCount sets how many
             // entries are read.
-            int num = MelvatecMod_DetectDevices(ref devs);
+            int ret = MelvatecMod_DetectDevices(ref devs);
 
             for (int i = 0; i < devs.DevCount; i++)
             {
@@ -1079,7 +1079,7 @@ namespace ElroRel
                 list.Add(devInfo);
             }
 
-            Console.WriteLine($"detect ret: {num}");
+            Console.WriteLine($"detect ret: {ret}");
 
             return list;
         }
