@@ -349,7 +349,7 @@ namespace ElroRel
 				MelvatecModInt.DEV_INFO_TYPE dev = devices[i].device;
 
 				string modStr = ModInt.GetModeString(dev.DevMode);
-								string ipAdrStr = dev.GetComment();
+				string ipAdrStr = dev.GetComment();
 				int counter = i+1;
 				string[] strAr = new string[10]
 				{
@@ -478,7 +478,7 @@ namespace ElroRel
 						MelvatecModInt.DEV_INFO_TYPE dev = devices[i].device;
 		
 						string modStr = ModInt.GetModeString(dev.DevMode);
-												string ipAdrStr = dev.GetComment();
+						string ipAdrStr = dev.GetComment();
 						count = i+1;
 						ListViewItem lvItem = new ListViewItem(new string[]
 						{
